@@ -1,0 +1,148 @@
+using System;
+using RalnoRio.Win;
+using System.IO;
+
+namespace Base
+{
+    partial class MCDownloadAPI
+    {
+        public bool DownloadAndMove(string _url, string _cache_file, string _file)
+        {
+            try
+            {
+                string cache_file = _cache_file;
+
+                WebDownKai webApiClient1 = new WebDownKai();
+                webApiClient1.DownloadFile(_url, cache_file);
+
+                if (!File.Exists(_file))
+                {
+                    this.MoveFileTry(_cache_file, _file);
+                }
+
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Missing source is not an error; still returns true. File.Move throws if _file already
+        /// exists.
+        /// </summary>
+        public bool MoveFileTry(string _cache_file, string _file)
+        {
+            if(File.Exists(_cache_file))
+            {
+                //移动
+                string sPath = Path.GetDirectoryName(_file);
+                if(Directory.Exists(sPath) == false)
+                    Directory.CreateDirectory(sPath);
+
+                File.Move(_cache_file, _file);
+            }
+            return true;
+        }
+
+        public bool DownloadAndMove(string _url, string _cache_file, string _file, string _sha1)
+        {
+            try
+            {
+                string cache_file = _cache_file;
+
+                // check exist object cache file 
+                if (File.Exists(cache_file) && MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
+                {
+                    this.MoveFileTry(_cache_file, _file);
+                    return true;
+                }
+
+
+                WebDownKai webApiClient1 = new WebDownKai();
+                webApiClient1.DownloadFile(_url, cache_file);
+
+                // If _file already exists, returns true without checking the downloaded hash.
+                if (!File.Exists(_file))
+                {
+                    if (MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
+                    {
+                        this.MoveFileTry(_cache_file, _file);
+                        return true;
+                    }
+
+                    return false;
+                }
+
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Like DownloadAndMove with a hash, but copies so the cache keeps the file for later
+        /// clients.
+        /// </summary>
+        public bool DownloadAndCopy(string _url, string _cache_file, string _file, string _sha1)
+        {
+            try
+            {
+                string cache_file = _cache_file;
+
+                //check exist object cache file 
+                if (File.Exists(cache_file) && MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
+                {
+                    // Overwrite is on so a stale or corrupt target is replaced.
+                    File.Copy(_cache_file, _file, true);
+                    return true;
+                }
+
+                WebDownKai webApiClient1 = new WebDownKai();
+                webApiClient1.DownloadFile(_url, cache_file);
+
+                // An existing target counts as success even if the download was not verified.
+                if (!File.Exists(_file))
+                {
+                    if (MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
+                    {
+                        File.Copy(_cache_file, _file, true);
+                        return true;
+                    }
+
+                    return false;
+                }
+
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        public static readonly string[] AssetsUrllist = 
+        {
+            URL_RESOURCES_ASSETS,
+            URL_RESOURCES_ASSETS_2,
+            URL_RESOURCES_INDEXES,
+        };
+
+        public static readonly string[] LibrariesUrllist = 
+        {
+            URL_RESOURCES_FILE_ASSETS,
+            URL_RESOURCES_FILE_INDEXES,     
+            URL_RESOURCES_FILE_LIBRARIES,   
+        };
+
+        public static readonly string[] IndexesUrllist = 
+        {
+            URL_INDEXES_FILE_ASSETS,
+            URL_INDEXES_FILE_INDEXES,     
+            URL_INDEXES_FILE_LIBRARIES,   
+        };
+    }
+}

@@ -1,0 +1,133 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Runtime.CompilerServices;
+
+using Newtonsoft.Json.Linq;
+
+
+namespace Base
+{
+    class MCLibraries : MCDownloadAPI
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool DownLibraries(string _url, string _save_file, string _file_path)
+        {
+            WebDownKai webdown = new WebDownKai();
+
+            // The save folder must exist before any mirror is tried.
+            string directory_path = Path.GetDirectoryName(_save_file);
+
+            if (!Directory.Exists(directory_path))
+            {
+                Directory.CreateDirectory(directory_path);
+            }
+
+            string url_base = MCDownloadAPI.download_libraries_url_BASE + _url;
+
+            string url_bmcl = MCDownloadAPI.download_libraries_url_bmcl + _url;
+
+            string url_libraries = MCDownloadAPI.download_libraries_url_libraries + _url;
+
+            // The target sits under a minecraft folder in the current working directory, so the
+            // result depends on where the launcher was started.
+            string minecraft_game_path = Directory.GetCurrentDirectory() + @"\minecraft" + @"\" + _file_path;
+
+            if (!Directory.Exists(Path.GetDirectoryName(minecraft_game_path)))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(minecraft_game_path));
+            }
+
+            // Mirrors are tried in a fixed order and the first success ends the search; false only
+            // when all three fail.
+            if (!DownloadAndMove(url_base, minecraft_game_path, _save_file))
+            {
+                if (!DownloadAndMove(url_bmcl, minecraft_game_path, _save_file))
+                {
+                    if (!DownloadAndMove(url_libraries, minecraft_game_path, _save_file))
+                    {
+                        return false;
+                    }
+                }
+            }
+
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static public bool CheckLibrariesRules(JObject _item)
+        {
+            if (_item.Property("rules") != null)
+            {
+                if (_item["rules"].Type == JTokenType.Array)
+                {
+                    // Allowed by default; an allow rule for another system turns this off.
+                    bool mret = true;
+                    bool fret = false;
+
+                    // Rules are applied in order and a later rule of the same kind overwrites an
+                    // earlier one, so only the last allow and the last disallow count. Entries
+                    // without an action are skipped.
+                    foreach (JObject value in _item["rules"])
+                    {
+                        if (value.Property("action") != null)
+                        {
+                            string sact = value["action"].ToString();
+
+                            if (sact == "allow")
+                            {
+                                if (value.Property("os") != null)
+                                {
+                                    if (value["os"]["name"].ToString() == "windows")
+                                    {
+                                        mret = true;
+                                    }
+                                    else
+                                    {
+                                        mret = false;
+                                    }
+                                }
+                                else
+                                {
+                                    mret = true;
+                                }
+                            }
+                            else if (sact == "disallow")
+                            {
+                                if (value.Property("os") != null)
+                                {
+                                    if (value["os"]["name"].ToString() == "windows")
+                                    {
+                                        fret = true;
+                                    }
+                                    else
+                                    {
+                                        fret = false;
+                                    }
+                                }
+                                else
+                                {
+                                    fret = true;
+                                }
+                            }
+                        }
+                    }
+
+                    // The library applies only when the last allow matched Windows or had no os
+                    // and the last disallow did not. An empty rules array keeps both defaults and
+                    // returns true.
+                    if (mret && !fret)
+                    {
+                        return true;
+                    }
+                }
+                // A rules value that is not an array, or rules that exclude Windows, both reject
+                // the library.
+                return false;
+            }
+
+            // A library with no rules applies everywhere.
+            return true;
+        }
+    }
+}

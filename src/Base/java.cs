@@ -1,0 +1,181 @@
+using System.Runtime.CompilerServices;
+
+
+
+namespace Base
+{
+    /// <summary>
+    /// Pairs a Java runtime with an integer rank, used to pick among installed runtimes.
+    /// </summary>
+    internal class JAVA_SELECT_LV
+    {
+        private JAVA_VER _java;
+        /// <summary>
+        /// The rank carries no range check; any int is stored as given.
+        /// </summary>
+        private int _lv;
+        public JAVA_VER java
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._java;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._java = value;
+            }
+        }
+
+        public int lv
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._lv;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._lv = value;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Description of one installed Java runtime: display name, version, install folder, executable
+    /// and the OS name, version and architecture it reports.
+    /// </summary>
+    internal class JAVA_VER
+    {
+        /// <summary>
+        /// Every field starts as null or false and is only filled through the setters; no value is
+        /// checked or derived here.
+        /// </summary>
+        private string _show_name;
+        private string _ver;
+        private string _path;
+        private string _exe;
+        private string _os_name;
+        private string _os_version;
+        private string _os_arch;
+        /// <summary>
+        /// Set independently of os_arch, so the two can disagree if a caller fills them from
+        /// different sources.
+        /// </summary>
+        private bool _x64;
+
+        public string show_name
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._show_name;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._show_name = value;
+            }
+        }
+
+        public string ver
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._ver;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._ver = value;
+            }
+        }
+
+        public string path
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._path;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._path = value;
+            }
+        }
+
+        public string exe
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._exe;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._exe = value;
+            }
+        }
+
+        public string os_name
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._os_name;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._os_name = value;
+            }
+        }
+
+        public string os_version
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._os_version;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._os_version = value;
+            }
+        }
+
+        public string os_arch
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._os_arch;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._os_arch = value;
+            }
+        }
+
+        public bool x64
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._x64;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._x64 = value;
+            }
+        }
+    }
+}

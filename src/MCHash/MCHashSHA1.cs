@@ -1,0 +1,38 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+
+namespace MCHash
+{
+    class MCHashSHA1
+    {
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static String HashSHA1File(String _file)
+        {
+            if (System.IO.File.Exists(_file))
+            {
+                // Hashes the raw bytes of the base stream, so the reader does no text decoding.
+                using (System.IO.StreamReader reader = new System.IO.StreamReader(_file))
+                {
+                    SHA1CryptoServiceProvider sha = new SHA1CryptoServiceProvider();
+                    String hash_str = BitConverter.ToString(sha.ComputeHash(reader.BaseStream));
+                    reader.Close();
+                    // Gives 40 lowercase hex characters with no dashes. A missing file gives an
+                    // empty string.
+                    return hash_str.ToLower().Replace("-", "");
+                }
+            }
+            return "";
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static String HashSHA1(Byte[] _file)
+        {
+            SHA1CryptoServiceProvider sha = new SHA1CryptoServiceProvider();
+            Byte[] byte_data;
+            byte_data = _file;
+            return BitConverter.ToString(sha.ComputeHash(byte_data)).ToLower().Replace("-", "");
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Updata
+{
+    class ElfVersion
+    {
+        
+    }
+}
