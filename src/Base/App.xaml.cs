@@ -53,6 +53,11 @@ namespace Base
         public static string AppDataPath = "";
 
         /// <summary>
+        /// 搜索游戏时路径须包含的文字(SpeedFindPath 的 m_path)；为空则不过滤，所有盘和所选目录都能搜到
+        /// </summary>
+        public static string FirstDrive = "";
+
+        /// <summary>
         /// Arguments are checked in order against Args[0]. The two update branches call
         /// Environment.Exit, so they never reach AppInit or open the main window. Any other first
         /// argument falls through to normal startup.

@@ -177,5 +177,21 @@ namespace Base
                 this._x64 = value;
             }
         }
+
+        /// <summary>
+        /// 依赖库 natives 中本 Java 系统的键名，由 os_name 得出
+        /// </summary>
+        public string osself
+        {
+            get
+            {
+                string name = this._os_name.ToLower();
+                if (name.IndexOf("windows") != -1)
+                    return "windows";
+                if (name.IndexOf("darwin") != -1)
+                    return "osx";
+                return "linux";
+            }
+        }
     }
 }
