@@ -111,19 +111,19 @@ namespace Base
             // in that array.
             JArray jarr = new JArray();
             JObject jobj = new JObject();
-            if (_state == BaseAPI.WebDownloadJScriptState.Complete)
+            if (_state == WebDownloadJScriptState.Complete)
             {
                 jobj["id"] = _id;
                 jobj["state"] = "已下载";
                 jobj["progress"] = @"<center><img valign=""middle"" src=""Images/xuanzhong.png"" /></center>";
             }
-            else if (_state == BaseAPI.WebDownloadJScriptState.Nomal)
+            else if (_state == WebDownloadJScriptState.Nomal)
             {
                 jobj["id"] = _id;
                 jobj["state"] = "未下载";
                 jobj["progress"] = @"<center><img valign=""middle"" src=""Images/icon_xiazai_x.png"" /></center>";
             }
-            else if (_state == BaseAPI.WebDownloadJScriptState.Downloading)
+            else if (_state == WebDownloadJScriptState.Downloading)
             {
                 jobj["id"] = _id;
                 jobj["state"] = "下载中";

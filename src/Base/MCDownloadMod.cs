@@ -1,5 +1,4 @@
 using MahApps.Metro.Controls;
-using MahApps.Metro.Controls.Dialogs;
 using RalnoRio.MCClient;
 using RalnoRio.Win;
 using Newtonsoft.Json.Linq;

@@ -1,9 +1,5 @@
 using MahApps.Metro.Controls;
-using MahApps.Metro.Controls.Dialogs;
-using MCLauncher;
-using MCLauncher.Properties;
 using RalnoRio.Win;
-using RalnoRio.Wlf;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;

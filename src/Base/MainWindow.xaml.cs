@@ -24,7 +24,6 @@ using MCElf.Ui.Controls.WPF.Controls;
 using System.Windows.Interop;
 using RalnoRio.MCClient;
 
-using MahApps.Metro.Controls.Dialogs;
 using System.Resources;
 
 namespace Base

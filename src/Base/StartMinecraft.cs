@@ -9,7 +9,6 @@ using System.Diagnostics;
 using System.Collections;
 using System.Text;
 using RalnoRio.Win;
-using RalnoRio.Up;
 
 namespace Base
 {

@@ -455,7 +455,7 @@ namespace RalnoRio {
     }
 }
 
-namespace RalnoRio.Base {
+namespace Base {
     public class PropertyChangedBase : System.ComponentModel.INotifyPropertyChanged {
         /// <summary>
         /// Multicast event for property change notifications.

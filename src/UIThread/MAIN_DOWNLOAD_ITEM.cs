@@ -1,4 +1,3 @@
-using RalnoRio.Ga.Info;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -9,7 +8,6 @@ using System.Windows.Media;
 using RalnoRio;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using MahApps.Metro.Controls.Dialogs;
 using System.Security.Cryptography;
 using Base;
 

@@ -1,5 +1,4 @@
 using Base;
-using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Win32;
 using MinecraftBase;
 using RalnoRio.Win;

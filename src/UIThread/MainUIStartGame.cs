@@ -1,7 +1,6 @@
 using Base;
 using RalnoRio;
 using RalnoRio.MCClient;
-using RalnoRio.Properties;
 using RalnoRio.Win;
 using RalnoRio.MinecraftBase;
 using Newtonsoft.Json.Linq;

@@ -1,5 +1,5 @@
 using Base;
-using RalnoRio.Mods;
+using Mods;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,6 +1,5 @@
 using Base;
 using MahApps.Metro.Controls;
-using MCUiHelper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -13,7 +12,6 @@ using System.IO;
 using System.Windows.Threading;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Ext;
 
 namespace RalnoRio.Win
 {

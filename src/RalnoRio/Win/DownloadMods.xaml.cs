@@ -100,7 +100,7 @@ namespace RalnoRio.Win
                 MOD_LIST mod_list = MCDownloadMod.GetModList(m_client);
                 JObject client_list = mod_list.json;
                 ArrayList show_list = new ArrayList();
-                if (mod_list.type == MOD_LIST_TYPE.MOJANGVERSION)
+                if (mod_list.type == ModListStateType.MojangVersion)
                 {
                     thisFrm.Dispatcher.Invoke(DispatcherPriority.Normal, new MethodInvoker(() =>
                     {
@@ -300,7 +300,7 @@ namespace RalnoRio.Win
             // prompt is shown only then.
             if (thisFrm.gridDownloadMod.Visibility == Visibility.Visible)
             {
-                if(System.Windows.Forms.MessageBox.Show("当前下载尚未完成，您确认要离开或关闭程序吗？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                if(System.Windows.Forms.MessageBox.Show("当前下载尚未完成，您确认要离开或关闭程序吗？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
                 {
                     // Cancelling the token lets the window close while the download task observes
                     // the cancellation.

@@ -155,7 +155,7 @@ namespace RalnoRio.Win
 			// LocalPath drops the query string, so a URL such as ".../packs/a.zip?v=2" gives
 			// "a.zip".
 			string fileName = Path.GetFileName(new Uri(m_url).LocalPath);
-			List<MCGAMECLIENT> allMinecraft = global::Base.SearchGame.GetAllMinecraft();
+			MCGAMECLIENT[] allMinecraft = global::Base.SearchGame.GetAllMinecraft();
 			foreach (MCGAMECLIENT item in allMinecraft)
 			{
 				if (!File.Exists(item.MinecraftRunPath + "/resourcepacks/" + fileName))

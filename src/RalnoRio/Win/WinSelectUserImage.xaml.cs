@@ -85,7 +85,7 @@ namespace RalnoRio.Win
             {
                 // The saved name is only the file name, e.g. "res/head_3.jpg" gives "head_3.jpg",
                 // so the main window must resolve it against the same folder.
-                listBoxSelect.Items.Add(new IMAGE_SELECT_ITEM { path = image, name = System.IO.Path.GetFileName(image) });
+                listBoxSelect.Items.Add(new IMAGE_SELECT_ITEM { path = "pack://application:,,,/RalnoRio;component/Resources/HeadImage/" + System.IO.Path.GetFileName(image), name = System.IO.Path.GetFileName(image) });
             }
 
         }

@@ -32,7 +32,7 @@ namespace RalnoRio.Win.MainUserControl
                 temp.state = UIThread.DownloadState.Stop;
             }
 
-            RalnoRio.UIThread.MainUIDownload.DeleteItem(temp);
+            UIThread.MainUIDownload.DeleteItem(temp);
         }
         
         private void menuSelectItem_Click(object sender, RoutedEventArgs e)

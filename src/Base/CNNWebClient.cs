@@ -1,0 +1,8 @@
+using System.Net;
+
+namespace Base
+{
+    public class CNNWebClient : WebClient
+    {
+    }
+}
