@@ -142,13 +142,13 @@ namespace RalnoRio.MinecraftBase
                     if (_x64)
                     {
                         jsonString = cachePath + @"\java_1.8_x64.zip";
-                        downloadUrl = javaUrl_170_64;
+                        downloadUrl = javaUrl_180_64;
                         showVersion = "1.8.0 x64";
                     }
                     else
                     {
                         jsonString = cachePath + @"\java_1.8_x86.zip";
-                        downloadUrl = javaUrl_170_86;
+                        downloadUrl = javaUrl_180_86;
                         showVersion = "1.8.0 x86";
                     }
                     break;
@@ -156,13 +156,13 @@ namespace RalnoRio.MinecraftBase
                     if (_x64 == true)
                     {
                         jsonString = cachePath + @"\java_1.7_x64.zip";
-                        downloadUrl = javaUrl_180_64;
+                        downloadUrl = javaUrl_170_64;
                         showVersion = "1.7.0 x64";
                     }
                     else
                     {
                         jsonString = cachePath + @"\java_1.7_x86.zip";
-                        downloadUrl = javaUrl_180_86;
+                        downloadUrl = javaUrl_170_86;
                         showVersion = "1.7.0 x86";
                     }
                     break;

@@ -181,6 +181,30 @@ namespace RalnoRio.Win
 
         public void ThreadDownloadClient(object _object)
         {
+            try
+            {
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new System.Windows.Forms.MethodInvoker(() =>
+                {
+                    progressDownload.Value = 0;
+                    listViewClientList.IsEnabled = false;
+                    gridDownloadClient.Visibility = Visibility.Visible;
+                }));
+                JObject jobj = (JObject)((dynamic)_object).mc_show_down;
+                string url = jobj[MCAPI._JSON_KEY_URL].ToString();
+                string save_path = MCDownloadClient.GetObjectCachePath() + "/" + Path.GetFileName(url);
+                SetDownloadText("下载:" + jobj[MCAPI._JSON_KEY_APTITUDE]);
+                // DownloadBase reports to ShowDownload and stops on m_cancel_token_source.
+                if (new MCDownloadClient().DownloadBase(url, save_path))
+                {
+                    SetDownloadText("解压:" + jobj[MCAPI._JSON_KEY_APTITUDE]);
+                    Zip.UnZipAll(save_path, Directory.GetCurrentDirectory());
+                    MCDownloadClient.SearchNewClientSelect(jobj[MCAPI._JSON_KEY_APTITUDE].ToString());
+                }
+            }
+            catch (Exception)
+            {
+            }
+            HideDownload();
         }
         /// <summary>
         /// Called from download code on any thread; Invoke blocks the caller until the UI update
