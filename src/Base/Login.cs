@@ -137,8 +137,8 @@ namespace Base
         /// Both endpoints receive a JSON POST; authenticate returns the session tokens, while
         /// validate answers 204 No Content when the token pair is still valid.
         /// </summary>
-        private static readonly string m_url = "https://authserver.mojang.com/authenticate";//登录验证服务器
-        private static readonly string m_url_validate = "https://authserver.mojang.com/validate";//登录验证服务器
+        private static readonly string m_url = (System.Configuration.ConfigurationManager.AppSettings["AuthServerRoot"] ?? "https://authserver.mojang.com/") + "authenticate";//登录验证服务器
+        private static readonly string m_url_validate = (System.Configuration.ConfigurationManager.AppSettings["AuthServerRoot"] ?? "https://authserver.mojang.com/") + "validate";//登录验证服务器
 
         /// <summary>
         /// 用户登录
