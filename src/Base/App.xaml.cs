@@ -118,7 +118,7 @@ namespace Base
             {
                 try
                 {
-                    IntPtr hWnd = FindWindow(null, "正在启动..作者:evlaro 互助群:000000000");
+                    IntPtr hWnd = FindWindow(null, "RalnoRio");
 
                     if (hWnd != IntPtr.Zero)
                     {

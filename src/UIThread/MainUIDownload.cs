@@ -444,9 +444,11 @@ namespace UIThread
 					MainWindow.thisFrm.progressBarDownload.IsIndeterminate = false;
 					MainWindow.thisFrm.progressBarDownload.Value = 0.0;
 					MainWindow.thisFrm.progressDownload.Visibility = Visibility.Visible;
+					MainWindow.thisFrm.gridDownload.Visibility = Visibility.Visible;
 					return;
 				}
 				MainWindow.thisFrm.progressDownload.Visibility = Visibility.Hidden;
+				MainWindow.thisFrm.gridDownload.Visibility = Visibility.Hidden;
 			});
 		}
 

@@ -172,12 +172,12 @@ namespace UIThread
                 {
                     ((Storyboard)MainWindow.thisFrm.FindResource("AnimStart1")).Begin();
                 }));
-                // The window's first page is hidden only after AnimStart1 has had 800 ms to run.
+                // The window's first page is shown again only after AnimStart1 has had 800 ms to run.
                 Thread.Sleep(800);
                 //显示第一页
                 frmMain.Dispatcher.Invoke(DispatcherPriority.Normal, new MethodInvoker(delegate()
                 {
-                    frmMain.gridFirst.Visibility = Visibility.Hidden;
+                    frmMain.gridFirst.Visibility = Visibility.Visible;
                 }));
             }
         }

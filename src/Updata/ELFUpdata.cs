@@ -145,7 +145,6 @@ namespace Updata
             foreach (string njc_file_name in files)
             {
                 string file_name = Path.GetFileName(njc_file_name);
-                string local_save_path = parent + "\\" + file_name;
                 if (file_name.ToLower() == "RalnoRio_Update.zip".ToLower())
                 {
                     file_name = "RalnoRio.exe";
@@ -163,6 +162,7 @@ namespace Updata
                     {
                     }
                 }
+                string local_save_path = parent + "\\" + file_name;
                 for (int i = 0; i < 30; i++)
                 {
                     try
@@ -187,7 +187,7 @@ namespace Updata
             ProcessStartInfo info = new ProcessStartInfo();
             string mainexe = string.IsNullOrEmpty(ELFUpdata.m_main_exe) ? "RalnoRio.exe" : ELFUpdata.m_main_exe;
             string air_file = Directory.GetCurrentDirectory() + "\\" + "RalnoRio_update";
-            info.Arguments = "RUN " + mainexe;
+            info.Arguments = "EndUpdate " + mainexe;
             info.FileName = air_file + "\\" + mainexe;
             info.WorkingDirectory = air_file;
             info.UseShellExecute = false;
@@ -202,9 +202,10 @@ namespace Updata
         {
             ProcessStartInfo info = new ProcessStartInfo();
             string mainexe = _run_file_name;
-            string app_base = System.Windows.Forms.Application.StartupPath;
-            info.Arguments = "RUN";
+            string app_base = Directory.GetParent(Directory.GetCurrentDirectory()).FullName;
+            info.Arguments = "C7E8E8B10DFFD305F77BBDC7B64A577";
             info.FileName = app_base + "\\" + mainexe;
+            info.WorkingDirectory = app_base;
             info.UseShellExecute = false;
             Process.Start(info);
             Environment.Exit(0);
