@@ -78,8 +78,9 @@ namespace Base
             game.MinecraftPath = Directory.GetParent(m_path).Parent.FullName;
             game.MinecraftAssetsPath = "/assets";
             game.MinecraftAssetsPathFull = game.MinecraftPath + game.MinecraftAssetsPath;
-            game.RalnoRioId = "";
-            game.MinecraftIndependent = false;
+            //启动器的客户端 id 和独立游戏目录，同样记在 RalnoRioClient.json，没有就为空、不独立
+            game.RalnoRioId = EasyJson.GetString(client_json, "ralnorio_id");
+            game.MinecraftIndependent = EasyJson.CheckJsonKey(client_json, "ralnorio_independent", JTokenType.Boolean) && (bool)client_json["ralnorio_independent"];
             game.MinecraftRunPath = game.MinecraftIndependent ? m_path : game.MinecraftPath;
             game.MinecraftModPath = Path.Combine(game.MinecraftRunPath, "mods");
             game.MinecraftModCount = CheckModCount(game.MinecraftModPath);

@@ -102,7 +102,7 @@ namespace RalnoRio.Tests
             string game = Path.Combine(m_root, ".minecraft");
             MakeVersion(game, "1.12.2", Vanilla);
             string dir = MakeVersion(game, "1.12.2-forge", Forge);
-            File.WriteAllText(Path.Combine(dir, "RalnoRioClient.json"), "{'ralnorio_name':'我的整合包'}");
+            File.WriteAllText(Path.Combine(dir, "RalnoRioClient.json"), "{'ralnorio_name':'我的整合包','ralnorio_id':'7','ralnorio_independent':true}");
 
             MCGAMECLIENT c = Read(dir);
 
@@ -114,6 +114,9 @@ namespace RalnoRio.Tests
             Assert.Equal(new[] { "1.8" }, c.MinecraftJaveVersion.ToObject<string[]>());
             Assert.Equal(0, c.MinecraftModCount);
             Assert.Equal(0, c.MinecraftWorldCount);
+            Assert.Equal("7", c.RalnoRioId);
+            Assert.Equal(dir, c.MinecraftRunPath);
+            Assert.Equal(Path.Combine(dir, "mods"), c.MinecraftModPath);
         }
 
         [Fact]
