@@ -21,7 +21,7 @@ namespace Base
             //显示检查资源
             WinRunGame.ShowText("检查客户端资源....");
 
-            string checkPath = _game.MinecraftPath + "\\assets";             //检查目录
+            string checkPath = _game.MinecraftPath + "\\assets\\indexes";             //检查目录
             string downPath = _game.MinecraftPath + "\\assets\\objects";     //下载目录
 
             string indexJsonFile = "";
@@ -123,7 +123,7 @@ namespace Base
             //显示检查资源
             WinRunGame.ShowText("检查客户端资源....");
 
-            string checkPath = _game.MinecraftPath + "\\assets";             //检查目录
+            string checkPath = _game.MinecraftPath + "\\assets\\indexes";             //检查目录
             string downPath = _game.MinecraftPath + "\\assets\\objects";     //下载目录
 
             string indexJsonFile = "";

@@ -356,7 +356,12 @@ namespace Base
 			if (jva.Length != 0
 				&& comboBoxJava.SelectedIndex == -1)
 			{
-				comboBoxJava.SelectedItem = SearchJava.AutoSelectJava();
+				//保存的选择还在列表中就保留，否则自动选择
+				comboBoxJava.SelectedIndex = AppConfig.m_config.configJavaIndex;
+				if (comboBoxJava.SelectedIndex == -1)
+				{
+					comboBoxJava.SelectedItem = SearchJava.AutoSelectJava();
+				}
 			}
 		}
 
@@ -693,19 +698,19 @@ namespace Base
 		public void InitConfigGameSizeComboBox()
 		{
 			//添加游戏界面选择
-			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "窗口适应", cmd = "Default" });
-			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "854×480", cmd = "--height 854 --width 480" });
+			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "窗口适应", cmd = "" });
+			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "854×480", cmd = " --width 854 --height 480" });
 			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "自定义" });
-			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "1280×720", cmd = "--height 1280 --width 720" });
-			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "1366×768", cmd = "--height 1366 --width 768" });
-			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "1600×900", cmd = "--height 1600 --width 900" });
-			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "1920×1080", cmd = "--height 1920 --width 1080" });
+			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "1280×720", cmd = " --width 1280 --height 720" });
+			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "1366×768", cmd = " --width 1366 --height 768" });
+			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "1600×900", cmd = " --width 1600 --height 900" });
+			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = "1920×1080", cmd = " --width 1920 --height 1080" });
 
 			// The last entry is built from the primary screen size in device-independent units, so
 			// its numbers can differ from the physical resolution when scaling is not 100%.
 			double height = SystemParameters.FullPrimaryScreenHeight;
 			double width = SystemParameters.FullPrimaryScreenWidth;
-			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = width.ToString() + "×" + height.ToString(), cmd = "--height " + height.ToString() + " " + width.ToString() });
+			comboBoxGameSize.Items.Add(new MCGAMESIZE { size_name = width.ToString() + "×" + height.ToString(), cmd = " --width " + width.ToString() + " --height " + height.ToString() });
 			comboBoxGameSize.DisplayMemberPath = "size_name";
 
 		}
@@ -714,7 +719,7 @@ namespace Base
 		public void UpdataConfigGameSizeComboBox()
 		{
 			((MCGAMESIZE)comboBoxGameSize.Items[2]).size_name = textGameX.Text + "×" + textGameY.Text;
-			((MCGAMESIZE)comboBoxGameSize.Items[2]).cmd = "--height " + textGameY.Text + " --width " + textGameX.Text;
+			((MCGAMESIZE)comboBoxGameSize.Items[2]).cmd = " --width " + textGameX.Text + " --height " + textGameY.Text;
 
 			//刷新显示
 			comboBoxGameSize.Items.Refresh();
@@ -722,7 +727,7 @@ namespace Base
 			if (comboBoxGameSize.SelectedIndex == 2)
 			{
 				comboBoxGameSize.Items.RemoveAt(2);
-				comboBoxGameSize.Items.Insert(2, new MCGAMESIZE { size_name = textGameX.Text + "×" + textGameY.Text, cmd = "--height " + textGameY.Text + " --width " + textGameX.Text });
+				comboBoxGameSize.Items.Insert(2, new MCGAMESIZE { size_name = textGameX.Text + "×" + textGameY.Text, cmd = " --width " + textGameX.Text + " --height " + textGameY.Text });
 				comboBoxGameSize.SelectedIndex = 2;
 			}
 		}

@@ -157,8 +157,8 @@ namespace Base
             }
             
             m_minecraftArguments = m_minecraftArguments.Replace("${assets_root}", m_assets_path);//游戏素材相对目录
-            m_minecraftArguments = m_minecraftArguments.Replace("${game_assets}", m_main_assets);//游戏素材相对目录
-            m_minecraftArguments = m_minecraftArguments.Replace("${assets_index_name}", m_assets_path);//游戏素材
+            m_minecraftArguments = m_minecraftArguments.Replace("${game_assets}", m_assets_path);//游戏素材相对目录
+            m_minecraftArguments = m_minecraftArguments.Replace("${assets_index_name}", m_main_assets);//游戏素材
             m_minecraftArguments = m_minecraftArguments.Replace("${version_type}", QuoteArgument(m_game.MinecraftType));//游戏素材
 
             m_minecraftArguments += _other_cmd;//第三方命令添加

@@ -175,6 +175,7 @@ namespace Base {
             m_config.configGameSizeWidth = 1024;
             m_config.configGameSizeHigh = 768;
             m_config.mainGameSizeIndex = 0;
+            m_config.configJavaIndex = -1;
             m_config.configLoginModeIndex = 0;
             m_config.configLoginPlayerName = "Steve";
             m_config.clientToken = Guid.NewGuid().ToString("N");

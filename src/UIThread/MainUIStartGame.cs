@@ -448,7 +448,7 @@ namespace UIThread
                     //UI更改
                     MainUIThread.RunOnUIThread(() =>
                     {
-                        frmMain.comboBoxGameMem.Text = "1024M";
+                        frmMain.comboBoxGameMem.Text = "1024";
                         PopMessage.Load("检测到分配的内存过多，当前使用的java为x32位；请使用x64的java加载这么多内存。已更正",
                             8 );
                     });

@@ -154,6 +154,25 @@ namespace RalnoRio.Tests
             Assert.Null(Read(dir));
         }
 
+        //启动参数: MainUIStartGame.CoreRun 用所选窗口大小的 cmd 调 RunGame，即 InitRun 再 SetArguments
+        [Fact]
+        public void LaunchArguments_AssetsAndWindowSize()
+        {
+            string dir = MakeVersion(Path.Combine(m_root, ".minecraft"), "1.12.2", "{'id':'1.12.2','type':'release','assets':'1.12','mainClass':'net.minecraft.client.main.Main','libraries':[],"
+                + "'minecraftArguments':'--username ${auth_player_name} --assetsDir ${game_assets} --assetIndex ${assets_index_name} --versionType ${version_type}'}");
+            MCGAMECLIENT game = Read(dir);
+            JAVA_VER java = new JAVA_VER { ver = "1.8", exe = "java", x64 = true };
+
+            StartMinecraft preset = new StartMinecraft(java, game, 2048);
+            Assert.True(preset.InitRun());
+            string args = preset.SetArguments("Steve", "uuid", "token", "RalnoRio", "legacy", " --width 854 --height 480");
+            Assert.Equal("--username Steve --assetsDir ./assets --assetIndex 1.12 --versionType release --width 854 --height 480", args);
+
+            StartMinecraft fit = new StartMinecraft(java, game, 2048);
+            Assert.True(fit.InitRun());
+            Assert.EndsWith("--versionType release", fit.SetArguments("Steve", "uuid", "token", "RalnoRio", "legacy", ""));
+        }
+
         //建一个 Java 目录: release 文件和 bin/java.exe
         private static string MakeJava(string _parent, string _name, string _arch)
         {
