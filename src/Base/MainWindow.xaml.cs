@@ -1132,6 +1132,7 @@ namespace Base
 			if (game != null)
 			{
 				menuAddModLocal.IsEnabled = true;
+				menuAddModFiles.IsEnabled = true;
 				if (game.RalnoRioId == "")
 				{
 					menuAddModNet.IsEnabled = true;
@@ -1144,6 +1145,7 @@ namespace Base
 			else
 			{
 				menuAddModLocal.IsEnabled = false;
+				menuAddModFiles.IsEnabled = false;
 				menuAddModNet.IsEnabled = false;
 			}
 			//菜单
@@ -1220,6 +1222,12 @@ namespace Base
 			}
 			//打开Mod搜索下载
 			RalnoRio.Win.WinDownloadModWeb.Load(game);
+		}
+
+		/// <summary>Mod文件列表</summary>
+		private void menuAddModFiles_Click(object sender, RoutedEventArgs e)
+		{
+			RalnoRio.Win.DownloadMods.Load((MCGAMECLIENT)comboBoxGameClientMods.SelectedItem);
 		}
 
 		/// <summary>见鬼的滤镜</summary>
