@@ -106,7 +106,7 @@ namespace Base
             string mc_version = FindClientInfo.GetGameVersion(_client);
             string mineclient_id = _client.RalnoRioId;
 
-            return "?version_id=" + mc_version + "&mc_client_id=" + mineclient_id;
+            return "&version_id=" + mc_version + "&mc_client_id=" + mineclient_id;
         }
 
         /// <summary>
