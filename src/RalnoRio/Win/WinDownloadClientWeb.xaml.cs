@@ -107,7 +107,7 @@ namespace RalnoRio.Win
         private void webBrowser_BeforeNavigate(object sender, WebBrowserExtendedNavigatingEventArgs e)
         {
 
-            e.Cancel = MCDownloadWeb.DownloadWeb(e.Url.ToString());
+            e.Cancel = MCHttpRequest.GetUrlKey(e.Url.ToString(), "gameID") == "6" && MCDownloadWeb.DownloadWebClient(e.Url.ToString());
 
         }
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -116,7 +116,7 @@ namespace RalnoRio.Win
 
             // Disables the host while the download check runs, then always re-enables it.
             hostWeb.IsEnabled = false;
-            e.Cancel = MCDownloadWeb.DownloadWeb(e.Url.ToString());
+            e.Cancel = MCHttpRequest.GetUrlKey(e.Url.ToString(), "gameID") == "6" && MCDownloadWeb.DownloadWebClient(e.Url.ToString());
             hostWeb.IsEnabled = true;
             // Non-download links never open inside the control: web links go to the system
             // browser, the rest are dropped.
