@@ -115,11 +115,10 @@ namespace UIThread
                     showProgress = "排队" ;
                 }
 
-                // stateName is a plain auto-property and raises no notification of its own; bound
-                // screens learn of the change only through this "state" event.
                 if (PropertyChanged != null)
                 {
                     this.PropertyChanged(this, new PropertyChangedEventArgs("state"));
+                    this.PropertyChanged(this, new PropertyChangedEventArgs("stateName"));
                 }
             }
         }
