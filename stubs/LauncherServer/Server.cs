@@ -10,9 +10,10 @@
 // Query string: with a query, data/<host>/<path>_<query> is tried first, where every character
 // of the query other than A-Z a-z 0-9 . - is replaced by "_" (so "?gameID=6&id=1" gives
 // "<path>_gameID_6_id_1"); if that file is missing, data/<host>/<path> is used.
+// A path that names a folder, the host root too, is answered from that folder's index.html.
 // GET, HEAD and POST all return the file (a POST body is ignored). The content type follows the
 // URL path: application/json for .json, otherwise application/octet-stream (download code treats
-// a text/ reply as an error page). A missing file gives 404.
+// a text/ reply as an error page); an index.html page is text/html. A missing file gives 404.
 // Sign-in: a POST whose path ends in /authenticate or /validate is answered like the Mojang
 // Yggdrasil server, with tokens kept in memory only.
 using System;
@@ -241,15 +242,15 @@ namespace LauncherServer
                     host = host.Substring(0, colon);
                 }
             }
-            if (path == "" || path.EndsWith("/"))
-            {
-                return null;
-            }
             string file = Path.Combine(m_data_folder, host, path.Replace('/', Path.DirectorySeparatorChar));
             file = Path.GetFullPath(file);
             if (!file.StartsWith(m_data_folder + Path.DirectorySeparatorChar))
             {
                 return null;
+            }
+            if (Directory.Exists(file))
+            {
+                file = Path.Combine(file, "index.html");
             }
             string query = _url.Query.TrimStart('?');
             if (query != "")
@@ -273,7 +274,9 @@ namespace LauncherServer
             }
             byte[] data = File.ReadAllBytes(file);
             _response.StatusCode = 200;
-            _response.ContentType = _request.Url.AbsolutePath.EndsWith(".json", StringComparison.OrdinalIgnoreCase)
+            _response.ContentType = file.EndsWith(".html")
+                ? "text/html; charset=utf-8"
+                : _request.Url.AbsolutePath.EndsWith(".json", StringComparison.OrdinalIgnoreCase)
                 ? "application/json; charset=utf-8"
                 : "application/octet-stream";
             _response.ContentLength64 = data.Length;

@@ -115,5 +115,27 @@ namespace RalnoRio.Tests
             Assert.Equal("Stub Client 1.8.9", json["data"]["name"].ToString());
             Assert.Null(MCDownloadWeb.GetResourceJsonData("http://www.launcher-home.example/api/resource/none.json"));
         }
+
+        [Fact]
+        public void DownloadedClientPackageUnpacksToAReadableClient()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ralnorio-client-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string zip = Path.Combine(dir, "StubClient-1.8.9.zip");
+                Assert.Equal(DownloadReturn.OK, MCHttpRequest.DownloadBase("http://www.launcher-home.example/files/client/StubClient-1.8.9.zip", zip, null, null));
+
+                Assert.True(Zip.UnZipAll(zip, dir));
+
+                MCGAMECLIENT client = new GetGameClientData(Path.Combine(dir, ".minecraft", "versions", "StubClient")).GetGameClientMCStruct();
+                Assert.Equal("StubClient", client.MinecraftId);
+                Assert.Equal("1", client.RalnoRioId);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }
