@@ -117,6 +117,22 @@ namespace RalnoRio.Tests
         }
 
         [Fact]
+        public void DownloadCreatesTheMissingFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ralnorio-down-" + Guid.NewGuid().ToString("N"));
+            string target = Path.Combine(dir, "shaderpacks", "StubPack.zip");
+            try
+            {
+                Assert.Equal(DownloadReturn.OK, MCHttpRequest.DownloadBase("http://test.download.examplewww.launcher-home.example/files/respack/StubPack.zip", target, null, null));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "www.launcher-home.example", "files", "respack", "StubPack.zip")), File.ReadAllBytes(target));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void DownloadedClientPackageUnpacksToAReadableClient()
         {
             string dir = Path.Combine(Path.GetTempPath(), "ralnorio-client-" + Guid.NewGuid().ToString("N"));
