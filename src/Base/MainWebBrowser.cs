@@ -5,7 +5,7 @@ namespace Base
     /// </summary>
     public static class MainWebBrowserRes
     {
-        public const string maincode_url = "http://www.launcher-home.example/resource";
+        public const string maincode_url = "http://www.launcher-home.example/resource?gameID=1";
     }
 
     /// <summary>
