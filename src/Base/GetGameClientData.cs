@@ -34,7 +34,7 @@ namespace Base
 
             //启动器保存的名称(EditClienName 写入)，没有就用目录名
             JObject client_json = EasyJson.GetJson(Path.Combine(m_path, "RalnoRioClient.json"));
-            string ralnorio_name = client_json == null ? "" : EasyJson.GetString(client_json, "ralnorio_name");
+            string ralnorio_name = EasyJson.GetString(client_json, "ralnorio_name");
             game.MinecraftName = ralnorio_name == "" ? name : ralnorio_name;
 
             game.MinecraftId = EasyJson.GetString(json, "id");

@@ -133,12 +133,15 @@ namespace Base
 
     internal class Login
     {
+        //登录验证服务器的根地址, 取自 App.config 的 AuthServerRoot
+        private static readonly string m_auth_root = System.Configuration.ConfigurationManager.AppSettings["AuthServerRoot"] ?? "https://authserver.mojang.com/";
+
         /// <summary>
         /// Both endpoints receive a JSON POST; authenticate returns the session tokens, while
         /// validate answers 204 No Content when the token pair is still valid.
         /// </summary>
-        private static readonly string m_url = (System.Configuration.ConfigurationManager.AppSettings["AuthServerRoot"] ?? "https://authserver.mojang.com/") + "authenticate";//登录验证服务器
-        private static readonly string m_url_validate = (System.Configuration.ConfigurationManager.AppSettings["AuthServerRoot"] ?? "https://authserver.mojang.com/") + "validate";//登录验证服务器
+        private static readonly string m_url = m_auth_root + "authenticate";//登录验证服务器
+        private static readonly string m_url_validate = m_auth_root + "validate";//登录验证服务器
 
         /// <summary>
         /// 用户登录
