@@ -63,12 +63,13 @@ namespace MinecraftBase
                                 MCDirectory.CheckAndCreateDirectory(path);
                                 System.IO.File.WriteAllText(f_path, @"{""pack"":{""pack_format"":1,""description"":""The RalnoRio is brushing port.""}}");
                                 bmp.Save(path_new, System.Drawing.Imaging.ImageFormat.Png);
-                                FileStream fs = new FileStream(f_path_llk, FileMode.Create);
                                 // Keeps the unconverted icon, from the cache or the pack, beside
                                 // the halved one as pack.png.llk.
-                                GetResourcePackImageStream(_pack_full_path).CopyTo(fs);
-                                fs.Flush();
-                                fs.Close();
+                                using (FileStream fs = new FileStream(f_path_llk, FileMode.Create))
+                                using (Stream icon = GetResourcePackImageStream(_pack_full_path))
+                                {
+                                    icon.CopyTo(fs);
+                                }
                                 Zip.ToZip(path, path + ".Lit");
                                 System.IO.Directory.Delete(path, true);
                             }
@@ -106,23 +107,25 @@ namespace MinecraftBase
             // Keeps the full width and the top half, so a 64x64 icon becomes 64x32. Returns null
             // when the image is already twice as wide as it is tall.
             _steam.Seek(0, System.IO.SeekOrigin.Begin);
-            Bitmap bmp = new Bitmap(_steam);
-
-            if (bmp.Width == (bmp.Height * 2))
+            using (Bitmap bmp = new Bitmap(_steam))
             {
-                return null;
-            }
-            else
-            {
-                int width = bmp.Width;
-                int height = bmp.Height / 2;
-                Bitmap bmp_dest = new Bitmap(width, height);
-                Graphics g = Graphics.FromImage(bmp_dest);
-
-                Rectangle rect1 = new Rectangle(0, 0, width, height);
-                Rectangle rect2 = new Rectangle(0, 0, width, height);
-                g.DrawImage(bmp, rect1, rect2, GraphicsUnit.Pixel);
-                return bmp_dest;
+                if (bmp.Width == (bmp.Height * 2))
+                {
+                    return null;
+                }
+                else
+                {
+                    int width = bmp.Width;
+                    int height = bmp.Height / 2;
+                    Bitmap bmp_dest = new Bitmap(width, height);
+                    using (Graphics g = Graphics.FromImage(bmp_dest))
+                    {
+                        Rectangle rect1 = new Rectangle(0, 0, width, height);
+                        Rectangle rect2 = new Rectangle(0, 0, width, height);
+                        g.DrawImage(bmp, rect1, rect2, GraphicsUnit.Pixel);
+                    }
+                    return bmp_dest;
+                }
             }
         }
 
@@ -133,17 +136,18 @@ namespace MinecraftBase
             // Seeks to the start so the same stream can be read again afterwards. Returns true
             // only for a square image, and false for 2:1 or any other ratio.
             _steam.Seek(0, System.IO.SeekOrigin.Begin);
-            Bitmap bmp = new Bitmap(_steam);
-
-            if (bmp.Width == bmp.Height * 2)
+            using (Bitmap bmp = new Bitmap(_steam))
             {
-                return false;
-            }
-            else
-            {
-                if (bmp.Width == bmp.Height)
+                if (bmp.Width == bmp.Height * 2)
                 {
-                    return true;
+                    return false;
+                }
+                else
+                {
+                    if (bmp.Width == bmp.Height)
+                    {
+                        return true;
+                    }
                 }
             }
 
@@ -272,6 +276,7 @@ namespace MinecraftBase
 
                     StreamWriter writer = new StreamWriter(save_file);
                     stream.CopyTo(writer.BaseStream);
+                    stream.Seek(0, System.IO.SeekOrigin.Begin);
                     writer.Flush();
                     writer.Close();
                 }

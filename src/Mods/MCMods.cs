@@ -211,8 +211,8 @@ namespace Mods
 
         /// <summary>
         /// Reads the standard metadata inside the archive. Three layouts are accepted: a plain
-        /// array, whose first element is used; an object with formatVersion 2, which uses
-        /// modList[0]; or an object whose "modsList" value is the number 2, which uses modsList[0].
+        /// array, whose first element is used; or an object with formatVersion or modListVersion 2,
+        /// which uses modList[0]. Metadata that can't be read gives null.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public MCMOD GetModFileInfo(string _file)
@@ -222,53 +222,59 @@ namespace Mods
                 string _json = Zip.GetZipFileModInfo(_file);
                 if (string.IsNullOrEmpty(_json) == false)
                 {
-                    JsonReader reader = new JsonTextReader(new System.IO.StringReader(_json));
-                    JObject info = new JObject();
-                    // Any other top-level token leaves info as an empty object. That still yields
-                    // an MCMOD with every field set to "".
-                    if (reader.Read())
+                    try
                     {
-                        switch (reader.TokenType)
+                        JsonReader reader = new JsonTextReader(new System.IO.StringReader(_json));
+                        JObject info = new JObject();
+                        // Any other top-level token leaves info as an empty object. That still yields
+                        // an MCMOD with every field set to "".
+                        if (reader.Read())
                         {
-                            case JsonToken.StartObject:
-                                {
-                                    JObject _json_modinfo = JObject.Parse(_json);
-                                    if (_json_modinfo.Property("formatVersion") != null && (int)_json_modinfo["formatVersion"].ToObject(typeof(int)) == 2)
+                            switch (reader.TokenType)
+                            {
+                                case JsonToken.StartObject:
                                     {
-                                        info = (JObject)_json_modinfo["modList"][0];
-                                    }
+                                        JObject _json_modinfo = JObject.Parse(_json);
+                                        if (_json_modinfo.Property("formatVersion") != null && (int)_json_modinfo["formatVersion"].ToObject(typeof(int)) == 2)
+                                        {
+                                            info = (JObject)_json_modinfo["modList"][0];
+                                        }
 
-                                    if (_json_modinfo.Property("modsList") != null && (int)_json_modinfo["modsList"].ToObject(typeof(int)) == 2)
+                                        if (_json_modinfo.Property("modListVersion") != null && (int)_json_modinfo["modListVersion"].ToObject(typeof(int)) == 2)
+                                        {
+                                            info = (JObject)_json_modinfo["modList"][0];
+                                        }
+                                    }
+                                    break;
+                                case JsonToken.StartArray:
                                     {
-                                        info = (JObject)_json_modinfo["modsList"][0];
+                                        // The cast fails if the first array element is not an object;
+                                        // the catch below then returns null.
+                                        info = (JObject)JArray.Parse(_json)[0];
                                     }
-                                }
-                                break;
-                            case JsonToken.StartArray:
-                                {
-                                    // The cast fails if the first array element is not an object.
-                                    // No catch is present here, so the exception reaches the
-                                    // caller.
-                                    info = (JObject)JArray.Parse(_json)[0];
-                                }
-                                break;
-                        }
+                                    break;
+                            }
 
-                        if (info.Property("comment") == null)
-                        {
-                            info.Property("comment");
-                        }
-                        MCMOD mdata = new MCMOD
-                        {
-                            Mod_Id = GetJsonObjectString(info, "modid"),
-                            Mod_Url = GetJsonObjectString(info, "url"),
-                            Mod_Ver = GetJsonObjectString(info, "version"),
-                            Mod_Name = GetJsonObjectString(info, "name"),
-                            Mod_MCVer = GetJsonObjectString(info, "mcversion"),
-                            Mod_Description = GetJsonObjectString(info, "description"),
-                        };
+                            if (info.Property("comment") == null)
+                            {
+                                info.Property("comment");
+                            }
+                            MCMOD mdata = new MCMOD
+                            {
+                                Mod_Id = GetJsonObjectString(info, "modid"),
+                                Mod_Url = GetJsonObjectString(info, "url"),
+                                Mod_Ver = GetJsonObjectString(info, "version"),
+                                Mod_Name = GetJsonObjectString(info, "name"),
+                                Mod_MCVer = GetJsonObjectString(info, "mcversion"),
+                                Mod_Description = GetJsonObjectString(info, "description"),
+                            };
 
-                        return mdata;
+                            return mdata;
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        return null;
                     }
                 }
             }

@@ -43,11 +43,15 @@ namespace RalnoRio.Tests
 
             MCMOD array = mods.GetMCMod(MakeMod("array.jar", "[{'modid':'a','name':'Array Mod','version':'1.0','mcversion':'1.7.10'}]"));
             MCMOD format2 = mods.GetMCMod(MakeMod("format2.jar", "{'formatVersion':2,'modList':[{'modid':'b','name':'Format Mod'}]}"));
+            MCMOD listVersion = mods.GetMCMod(MakeMod("list.jar", "{'modListVersion':2,'modList':[{'modid':'c','name':'List Mod'}]}"));
             MCMOD none = mods.GetMCMod(MakeMod("plain.jar", null));
+            MCMOD broken = mods.GetMCMod(MakeMod("broken.jar", "[1]"));
 
             Assert.Equal("Array Mod", array.Mod_Name);
             Assert.Equal("1.7.10", array.Mod_MCVer);
             Assert.Equal("Format Mod", format2.Mod_Name);
+            Assert.Equal("List Mod", listVersion.Mod_Name);
+            Assert.Equal("broken", broken.Mod_Name);
             Assert.Equal("array.jar", array.Mod_FileName);
             Assert.Equal("plain", none.Mod_Name);
             Assert.Equal(Path.Combine(m_dir, "plain.jar"), none.Mod_FullPath);

@@ -82,7 +82,7 @@ namespace RalnoRio.MinecraftBase
 
                 return new JAVA_DOWNLOAD_RET
                 {
-                    ok = false,
+                    ok = true,
                     message = "java下载线程创建成功",
                 };
             }

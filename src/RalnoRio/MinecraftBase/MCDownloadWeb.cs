@@ -131,8 +131,7 @@ namespace RalnoRio.MinecraftBase
         public static bool DownloadWebResource(string _url)
         {
 
-            // The URL must contain "?". Without it IndexOf gives -1 and Substring throws.
-            string strWebPageFile = _url.Substring(0, _url.IndexOf("?"));
+            string strWebPageFile = _url.Split('?')[0];
             string objCacheMapFile = GetObjectCachePath() + @"\" + Path.GetFileName(strWebPageFile);
 
             WinSelectClient.Load(_url);
