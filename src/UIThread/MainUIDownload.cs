@@ -19,7 +19,7 @@ namespace UIThread
 {
 	public class MainUIDownload
 	{
-		public static ArrayList m_queue = new ArrayList();
+		public static ArrayList m_queue = ArrayList.Synchronized(new ArrayList());
 
 		public static Task m_task;
 
@@ -65,7 +65,7 @@ namespace UIThread
 			_item.itemGuid = Guid.NewGuid().ToString("");
 			MainUIDownload.m_queue.Add(_item);
 			MainUIDownload.UpdataDownloadCenter();
-			if (MainUIDownload.m_task == null || MainUIDownload.m_task.Status != TaskStatus.Running)
+			if (MainUIDownload.m_task == null || MainUIDownload.m_task.IsCompleted)
 			{
 				MainUIDownload.m_task = new Task(delegate()
 				{
@@ -78,11 +78,14 @@ namespace UIThread
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static MAIN_DOWNLOAD_ITEM GetCanUseDownloadItem()
 		{
-			foreach (MAIN_DOWNLOAD_ITEM item in MainUIDownload.m_queue)
+			lock (MainUIDownload.m_queue.SyncRoot)
 			{
-				if (item.state == DownloadState.ReadyDown)
+				foreach (MAIN_DOWNLOAD_ITEM item in MainUIDownload.m_queue)
 				{
-					return item;
+					if (item.state == DownloadState.ReadyDown)
+					{
+						return item;
+					}
 				}
 			}
 			return null;
@@ -310,6 +313,10 @@ namespace UIThread
 					MainUIDownload.DownloadReturnOhter(_item, downloadReturn);
 				}
 			}
+			else
+			{
+				_item.state = DownloadState.OK;
+			}
 			return _item.state;
 		}
 
@@ -370,7 +377,8 @@ namespace UIThread
 			}
 			catch (Exception)
 			{
-				return DownloadState.Error;
+				MainUIDownload.DownloadReturnOhter(_item, DownloadReturn.Error);
+				return _item.state;
 			}
 		}
 

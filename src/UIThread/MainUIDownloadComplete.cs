@@ -440,7 +440,8 @@ namespace UIThread
                         showName=item.showName,
                         type=item.type,
                         url=item.url,
-                        usePath=item.usePath
+                        usePath=item.usePath,
+                        itemGuid=item.itemGuid
                     });
                 }
                 jsonStr = JsonConvert.SerializeObject( saveList );

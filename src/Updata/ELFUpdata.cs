@@ -94,6 +94,7 @@ namespace Updata
             string nowdir = Directory.GetCurrentDirectory();
             DirectoryInfo parent = Directory.GetParent(nowdir);
             string[] files = Directory.GetFiles(nowdir);
+            int copied = 0;
             foreach (string njc_file_name in files)
             {
                 string file_name = Path.GetFileName(njc_file_name);
@@ -109,10 +110,11 @@ namespace Updata
                         System.Threading.Thread.Sleep(250);
                         continue;
                     }
+                    copied++;
                     break;
                 }
             }
-            return files.Length;
+            return copied;
         }
         /// <summary>
         /// 新版本，将当前目录下的文件复制到上一级目录
@@ -272,6 +274,7 @@ namespace Updata
                 System.Net.WebResponse webResponse = webRequest.GetResponse();
                 if (webResponse.ContentType.ToLower().StartsWith("text/"))
                 {
+                    webResponse.Close();
                     return false;
                 }
                 #endregion
@@ -295,7 +298,7 @@ namespace Updata
                             {
                                 return false;
                             }
-                            if ((int)((double)totalDownloadedByte / (double)totalBytes * 100.0) != old_num)
+                            if (totalBytes > 0 && (int)((double)totalDownloadedByte / (double)totalBytes * 100.0) != old_num)
                             {
                                 old_num = (int)((double)totalDownloadedByte / (double)totalBytes * 100.0);
                                 WinUpdata.ShowDownload(old_num);
