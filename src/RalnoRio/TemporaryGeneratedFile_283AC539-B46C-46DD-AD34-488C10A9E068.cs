@@ -108,9 +108,9 @@ namespace RalnoRio {
                 int height = targetBrowser.Height;
                 // A 16-bit RGB555 bitmap halves the memory used, but colours are reduced to 5 bits
                 // per channel and there is no alpha.
-                System.Drawing.Bitmap win_fm_bmp = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format16bppRgb555);
+                using System.Drawing.Bitmap win_fm_bmp = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format16bppRgb555);
                 System.IntPtr hwnd = targetBrowser.Handle;
-                System.Drawing.Graphics win_fm_graphics = System.Drawing.Graphics.FromImage(win_fm_bmp);
+                using System.Drawing.Graphics win_fm_graphics = System.Drawing.Graphics.FromImage(win_fm_bmp);
                 System.IntPtr dc1 = win_fm_graphics.GetHdc();
                 // PrintWindow asks the browser window to paint into the bitmap's DC. The DC has to
                 // be released before the bitmap is used again.

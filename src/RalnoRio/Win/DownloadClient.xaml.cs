@@ -124,9 +124,8 @@ namespace RalnoRio.Win
                     }
                 }
                 // Runs on the worker task, so the list and overlay must be touched through the
-                // window's Dispatcher. thisFrm is set in Loaded before the task starts, but
-                // becomes null after Unloaded.
-                DownloadClient.thisFrm.Dispatcher.Invoke(DispatcherPriority.Normal, new System.Windows.Forms.MethodInvoker(
+                // window's own Dispatcher, which stays usable after Unloaded clears thisFrm.
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new System.Windows.Forms.MethodInvoker(
                     delegate
                     {
                         object[] t = m_show_list.ToArray();
@@ -139,7 +138,7 @@ namespace RalnoRio.Win
             {
                 // Any failure fetching or parsing the list lands here: the overlay is hidden and a
                 // network error is shown.
-                DownloadClient.thisFrm.Dispatcher.Invoke(DispatcherPriority.Normal, new System.Windows.Forms.MethodInvoker(
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new System.Windows.Forms.MethodInvoker(
                     delegate
                     {
                         gridLoadList.Visibility = Visibility.Hidden;

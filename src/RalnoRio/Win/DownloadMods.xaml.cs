@@ -102,7 +102,7 @@ namespace RalnoRio.Win
                 ArrayList show_list = new ArrayList();
                 if (mod_list.type == ModListStateType.MojangVersion)
                 {
-                    thisFrm.Dispatcher.Invoke(DispatcherPriority.Normal, new MethodInvoker(() =>
+                    this.Dispatcher.Invoke(DispatcherPriority.Normal, new MethodInvoker(() =>
                     {
                         this.gridLoadList.Visibility = Visibility.Hidden;
                         // Both message panels sit at top margin 600 in the XAML, below the
@@ -143,11 +143,11 @@ namespace RalnoRio.Win
                         catch (Exception) { }
                     }
                 }
-                thisFrm.Dispatcher.Invoke(DispatcherPriority.Normal, new MethodInvoker(() =>
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new MethodInvoker(() =>
                 {
                     object[] longings = show_list.ToArray();
                     this.listViewModList.ItemsSource = longings;
-                    this.gridViewColumnModName.Header = "Mod列表(共" + mod_count + "个)";
+                    this.gridViewColumnModName.Header = "Mod列表(共" + Math.Max(mod_count, 0) + "个)";
                     this.gridLoadList.Visibility = Visibility.Hidden;
                     if (mod_count == 0 &&
                         this.m_client.RalnoRioId != "") {
@@ -157,6 +157,11 @@ namespace RalnoRio.Win
             }
             catch (Exception)
             {
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new MethodInvoker(() =>
+                {
+                    this.gridLoadList.Visibility = Visibility.Hidden;
+                    System.Windows.Forms.MessageBox.Show("无法联接到服务器，请检查网络！", "提示");
+                }));
             }
         }
 

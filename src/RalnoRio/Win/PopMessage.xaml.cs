@@ -59,6 +59,7 @@ namespace RalnoRio.Win
             this.m_timer.Tick += new EventHandler(timer_Tick);
             this.m_timer.Interval = TimeSpan.FromSeconds(1);  //间隔为1s
             m_timer.Start();  //启动timer
+            this.Closed += (s, e) => m_timer.Stop();
         }
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

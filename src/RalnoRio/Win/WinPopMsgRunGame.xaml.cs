@@ -34,6 +34,7 @@ namespace RalnoRio.Win
             m_timer.Tick += new EventHandler(timer_Tick);
             m_timer.Interval = new TimeSpan(0, 0, 1);
             m_timer.Start();
+            this.Closed += (s, e) => m_timer.Stop();
         }
 
         /// <summary>
@@ -77,8 +78,8 @@ namespace RalnoRio.Win
                 this.Width = textShow.ActualWidth + 20;
                 // Puts the window 10 pixels in from the bottom-right corner of the primary
                 // screen's working area.
-                int wid_main = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Right - (int)this.ActualWidth - 10;
-                int hei_main = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Bottom - (int)this.ActualHeight - 10;
+                int wid_main = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Right - (int)this.Width - 10;
+                int hei_main = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Bottom - (int)this.Height - 10;
                 this.Left = wid_main;
                 this.Top = hei_main;
             }

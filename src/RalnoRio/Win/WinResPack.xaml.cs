@@ -138,7 +138,7 @@ namespace RalnoRio.Win
                 }
                 catch (Exception ex)
                 {
-
+                    System.Windows.Forms.MessageBox.Show("删除资源包异常:" + ex.Message);
                 }
             }
         }

@@ -74,7 +74,7 @@ namespace RalnoRio.Win
             {
                 thisFrm.Dispatcher.Invoke(DispatcherPriority.Normal, new MethodInvoker(delegate
                 {
-                    thisFrm.ShowText_(_text);
+                    thisFrm?.ShowText_(_text);
                 }));
             }
         }
@@ -94,7 +94,7 @@ namespace RalnoRio.Win
             {
                 thisFrm.Dispatcher.Invoke(DispatcherPriority.Normal, new MethodInvoker(delegate
                 {
-                    thisFrm.Close();
+                    thisFrm?.Close();
                 }));
             }
         }

@@ -30,7 +30,7 @@ namespace RalnoRio.Win
 
 		public JObject m_respack_data;
 
-		public JArray m_respack_list;
+		public JArray m_respack_list = new JArray();
 
 		public ArrayList m_pack_list_show;
 
@@ -101,7 +101,7 @@ namespace RalnoRio.Win
 					return;
 				}
 				m_respack_json = resourceJsonData;
-				// If "result" or its "res" array is missing, m_respack_list is left unassigned.
+				// If "result" or its "res" array is missing, m_respack_list stays the empty list.
 				if (m_respack_json.Property("result") != null && m_respack_json["result"].Type == JTokenType.Object)
 				{
 					JObject val = (JObject)m_respack_json["result"];

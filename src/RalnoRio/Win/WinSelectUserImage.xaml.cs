@@ -92,9 +92,12 @@ namespace RalnoRio.Win
         private void listBoxSelect_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
 
-            // SelectedItem can be null when the selection is cleared, and the cast would then pass
-            // null into temp.name.
+            // SelectedItem is null when the selection is cleared; the saved avatar then stays.
             IMAGE_SELECT_ITEM temp = (IMAGE_SELECT_ITEM)listBoxSelect.SelectedItem;
+            if (temp == null)
+            {
+                return;
+            }
             // Each selection change is saved to config at once and the main window's head image is
             // refreshed, so closing needs no separate confirm step.
             Base.AppConfig.m_config.headImageName = temp.name;

@@ -18,8 +18,8 @@ namespace RalnoRio.Win
     public partial class WinUpdata : MetroWindow
     {
         /// <summary>
-        /// Guard against a second update window, set in the constructor and cleared only in the
-        /// finalizer, so it may outlive the closed window.
+        /// Guard against a second update window, set in the constructor and cleared when the
+        /// window closes.
         /// </summary>
         public static WinUpdata thisFrm = null;
         /// <summary>
@@ -87,7 +87,7 @@ namespace RalnoRio.Win
                     this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
                                         new System.Windows.Forms.MethodInvoker(delegate()
                                         {
-                                            MessageBox.Show("更新器任务失败, 请退出ELF后重试.", "云更新", MessageBoxButton.YesNo, MessageBoxImage.Error, MessageBoxResult.No);
+                                            MessageBox.Show("更新器任务失败, 请退出ELF后重试.", "云更新", MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK);
                                             this.Close();
                                         }));
                 }
@@ -97,7 +97,7 @@ namespace RalnoRio.Win
                 this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
                                     new System.Windows.Forms.MethodInvoker(delegate()
                                     {
-                                        MessageBox.Show("更新任务已经被用户结束, 请退出ELF后重试.\n"+e.Message.ToString() , "云更新", MessageBoxButton.YesNo, MessageBoxImage.Error, MessageBoxResult.No);
+                                        MessageBox.Show("更新任务已经被用户结束, 请退出ELF后重试.\n"+e.Message.ToString() , "云更新", MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK);
                                         this.Close();
                                     }));
             }
@@ -140,6 +140,7 @@ namespace RalnoRio.Win
         private void winUpdata_Closing(object sender, CancelEventArgs e)
         {
             m_cancel_token_source.Cancel();
+            thisFrm = null;
         }
         
     }

@@ -86,8 +86,8 @@ namespace RalnoRio.Win.MainUserControl
                     if (load_data != null)
                     {
                         // Both copies are deleted when present, then the record is removed. An
-                        // exception on the first delete skips the rest and leaves the record in
-                        // place.
+                        // exception on the first delete skips the rest, leaves the record in place
+                        // and is shown.
                         if (string.IsNullOrEmpty(load_data.usePath) == false && File.Exists(load_data.usePath))
                         {
                             File.Delete(load_data.usePath);
@@ -100,9 +100,9 @@ namespace RalnoRio.Win.MainUserControl
                         UIThread.MainUIDownloadComplete.DelComplete(load_data);
                     }
                 }
-                catch (Exception )
+                catch (Exception ex)
                 {
-
+                    MessageBox.Show(ex.Message, "扫雷ELF", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
 
             }
