@@ -108,8 +108,8 @@ namespace Base
         /// <summary>
         /// Counts running processes with the same product name. The current process is included, so
         /// more than one means another instance exists. If the other instance's window is found, it
-        /// gets message 2049 and this process exits. Otherwise processes[0] is killed and startup
-        /// continues. Errors are only logged.
+        /// gets message 2049 and this process exits. Otherwise the first listed process other than
+        /// this one is killed and startup continues. Errors are only logged.
         /// </summary>
         void CreateMutex()
         {
@@ -127,7 +127,7 @@ namespace Base
                     }
                     else
                     {
-                        processes[0].Kill();
+                        Array.Find(processes, p => p.Id != Process.GetCurrentProcess().Id).Kill();
                     }
                 }
                 catch (Exception ex)

@@ -5,19 +5,19 @@ namespace Base
     internal class GetMemory
     {
         /// <summary>
-        /// Returns the Capacity of the last memory module enumerated, in MB: bytes divided by 1024
-        /// twice. With no modules, Parse fails on the empty string and 0 is returned.
+        /// Returns the Capacity of all memory modules together, in MB: bytes divided by 1024
+        /// twice. With no modules, 0 is returned.
         /// </summary>
         public static int GetPhisicalMemory()
         {
             try
             {
-                string s = "";
+                long s = 0L;
                 foreach (ManagementBaseObject obj2 in new ManagementClass("Win32_PhysicalMemory").GetInstances())
                 {
-                    s = ((ManagementObject)obj2)["Capacity"].ToString();
+                    s += long.Parse(((ManagementObject)obj2)["Capacity"].ToString());
                 }
-                return (int)((long.Parse(s) / 0x400L) / 0x400L);
+                return (int)((s / 0x400L) / 0x400L);
             }
             catch
             {

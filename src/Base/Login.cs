@@ -157,7 +157,7 @@ namespace Base
             agent["version"] = 1;
             root["agent"] = agent;
             root["username"] = _email.Trim();
-            root["password"] = _password.Trim();
+            root["password"] = _password;
             root["requestUser"] = true;
             // The configured client token is sent so that the issued access token is tied to it;
             // ValidateMinecraft later has to send the same pair.
@@ -169,16 +169,16 @@ namespace Base
             LogClass.Write("login return:" + loginret.ret_code.ToString());
             // PostWebRequest swallows web errors and returns an empty body, so any non-403
             // failure, including no connection at all, reaches the empty-body branch and is
-            // reported as a bad username or password.
-            if (loginret.ret_code == HttpStatusCode.Forbidden)//返回403错误 网络没有通
+            // reported as a network error.
+            if (loginret.ret_code == HttpStatusCode.Forbidden)//返回403错误 用户名或密码错误
             {
-                return new LOGINDATA { errorMessage="网络异常"};
+                return new LOGINDATA { errorMessage="用户名或密码错误"};
             }
             //解析返回的json
             JObject json_ret = null;
             // A non-JSON body makes JObject.Parse throw, and nothing here catches it, so the
             // exception reaches the caller.
-            if (!string.IsNullOrEmpty(ret)) { json_ret = JObject.Parse(ret); } else { return new LOGINDATA { errorMessage = "用户名或密码错误" }; }
+            if (!string.IsNullOrEmpty(ret)) { json_ret = JObject.Parse(ret); } else { return new LOGINDATA { errorMessage = "网络异常" }; }
             if ((json_ret != null))
             {/*登录成功，json结构大概应该是这样
                 {
@@ -298,9 +298,7 @@ namespace Base
                 outData.Write(postData, 0, postData.Length);
                 outData.Close();
                 HttpWebResponse res = (HttpWebResponse)webReq.GetResponse();
-                // The reply is decoded with the system's default code page rather than UTF-8, so
-                // non-ASCII text in the JSON may come through garbled.
-                StreamReader sr = new StreamReader(res.GetResponseStream(), Encoding.Default);
+                StreamReader sr = new StreamReader(res.GetResponseStream(), Encoding.UTF8);
                 ret = sr.ReadToEnd();
                 LOGINPOSTRET _loginret = new LOGINPOSTRET();
                 _loginret.ret = ret;
@@ -317,6 +315,7 @@ namespace Base
                 if (ex.Response != null)//能通信
                 {
                     _loginret.ret_code = ((HttpWebResponse)(ex.Response)).StatusCode;
+                    ex.Response.Close();
                 }
                 return _loginret;
             }

@@ -48,6 +48,9 @@ namespace Base
 		// if not enable, the login id does not use the last input email.
 		private string last_email = "";
 
+		/// <summary>读取游戏和Java列表的任务</summary>
+		private Task load_setting_from_file;
+
 		public MainWindow()
 		{
 			thisFrm = this;
@@ -61,7 +64,7 @@ namespace Base
 			// The task is started before InitUI, so file loading runs in parallel with the web
 			// pages beginning to navigate. Anything on that task that touches controls must go
 			// through Dispatcher.
-			Task load_setting_from_file = new Task(LoadGameAndJavaList);
+			load_setting_from_file = new Task(LoadGameAndJavaList);
 			load_setting_from_file.Start();
 			// 初始化界面
 			InitUI();
@@ -377,10 +380,11 @@ namespace Base
 		{
 			Thread setNavigateThread = new Thread(() =>
 			{
-				// The web hosts stay hidden for about one second after start-up. The update JSON
-				// is fetched on this background thread so the UI thread does not block on the
-				// network.
+				// The web hosts stay hidden for at least one second after start-up and until the
+				// load task has finished. The update JSON is fetched on this background thread so
+				// the UI thread does not block on the network.
 				System.Threading.Thread.Sleep(1000);
+				Task.WaitAny(load_setting_from_file);
 				// 检查更新
 				// 在UI线程中读取完成
 				var json = Updata.ELFUpdata.GetUpdataJson();
@@ -388,8 +392,7 @@ namespace Base
 				{
 					Updata.ELFUpdata.CheckUpdata(json);
 					// The first-start window opens only when the game list is still empty once the
-					// delay has passed. It depends on the load task having filled m_mc_client_list
-					// by then.
+					// load task has filled m_mc_client_list.
 					if (SearchGame.m_mc_client_list.Count == 0)
 					{
 						RalnoRio.Win.WinFirstStart.Load();
@@ -1162,6 +1165,7 @@ namespace Base
 				return;
 			}
 			MCGAMECLIENT game = _game;
+			MCDirectory.CheckAndCreateDirectory(game.MinecraftModPath);
 			foreach (var file in _files)
 			{
 				if (File.Exists(file))
@@ -1192,7 +1196,7 @@ namespace Base
 			}
 			catch (Exception ex)
 			{
-
+				MainMessageBox("添加失败" + ex.Message.ToString());
 			}
 		}
 
@@ -1583,10 +1587,13 @@ namespace Base
 		/// <summary>游戏内存最大值的修改</summary>
 		private void comboBoxGameMem_LostFocus(object sender, RoutedEventArgs e)
 		{
-			// Convert.ToInt32 throws on non-numeric text, and nothing here catches it. Only values
-			// typed or chosen as plain digits are stored.
-			AppConfig.m_config.configMemory = Convert.ToInt32(comboBoxGameMem.Text);
-			AppConfig.Save();
+			// Only values typed or chosen as plain digits are stored; other text is ignored.
+			int mem;
+			if (int.TryParse(comboBoxGameMem.Text, out mem))
+			{
+				AppConfig.m_config.configMemory = mem;
+				AppConfig.Save();
+			}
 		}
 
 		/// <summary>
@@ -1838,7 +1845,14 @@ namespace Base
 			}
 
 			MCGAMECLIENT game = comboBoxGameClientMods.SelectedItem != null ? (MCGAMECLIENT)comboBoxGameClientMods.SelectedItem : null;
-			AddModFile(game, droparray);
+			try
+			{
+				AddModFile(game, droparray);
+			}
+			catch (Exception ex)
+			{
+				MainMessageBox("添加失败" + ex.Message.ToString());
+			}
 		}
 
 		/// <summary>封包下载列表</summary>

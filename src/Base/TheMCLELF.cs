@@ -275,14 +275,17 @@ namespace Base {
 
         public static void SetKey(string _key) {
 
-            if(t.ContainsKey(_key)) {
+            lock(t) {
 
-                int _now = (int)t[_key];
-                _now++;
-                t[_key] = _now;
+                if(t.ContainsKey(_key)) {
 
-            } else {
-                t.Add(_key, 1);
+                    int _now = (int)t[_key];
+                    _now++;
+                    t[_key] = _now;
+
+                } else {
+                    t.Add(_key, 1);
+                }
             }
         }
 
@@ -308,13 +311,16 @@ namespace Base {
             string _time = "YOUR_APP_KEY";
             string _md5 = "";
 
-            if(GetNowAllKey(out _subkey, out _count)) {
+            lock(t) {
 
-                _md5 = MCHash.HashMD5.GetMD5Str(_count + _time +  _subkey + "YOUR_COUNTER_SALT");
+                if(GetNowAllKey(out _subkey, out _count)) {
 
-                t.Clear();
+                    _md5 = MCHash.HashMD5.GetMD5Str(_count + _time +  _subkey + "YOUR_COUNTER_SALT");
 
-                return "key=" + _time + "&subkey=" + _subkey + "&count=" + _count + "&md5=" + _md5;
+                    t.Clear();
+
+                    return "key=" + _time + "&subkey=" + _subkey + "&count=" + _count + "&md5=" + _md5;
+                }
             }
 
             return "";
