@@ -16,8 +16,7 @@ namespace Base
     class SearchJava
     {
         /// <summary>
-        /// Untyped list of JAVA_VER. ReloadJavaVer can leave null entries in it, because a refresh
-        /// stores null for a runtime that no longer qualifies.
+        /// Untyped list of JAVA_VER. ReloadJavaVer drops a runtime that no longer qualifies.
         /// </summary>
         public static ArrayList m_java_list = new ArrayList();
         //取出环境变量中ProgramFiles的安装路径 
@@ -196,12 +195,14 @@ namespace Base
             {
                 if (m_java_list[i] != null)
                 {
-                    // The entry is replaced in place. It becomes null when the folder no longer
-                    // qualifies, and callers that walk the list later skip nulls.
+                    // The entry is rebuilt from its folder. It is dropped when the folder no
+                    // longer qualifies.
                     JAVA_VER _new_java = UpdataJavaVerWithJavaPath(((JAVA_VER)(m_java_list[i])).path);
-                    m_java_list[i] = _new_java;
+                    if (_new_java != null)
+                        _save_list.Add(_new_java);
                 }
             }
+            m_java_list = _save_list;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static JAVA_VER[] GetAllJavaVer()
@@ -362,13 +363,13 @@ namespace Base
             DirectoryInfo java_info = new DirectoryInfo(_path);
             string java_name = java_info.Name;
             bool _64bit = MCSysem.Is64BitSys();
-            // Only folders whose first three name characters equal the jdk marker get processed. A
-            // folder name shorter than three characters makes Substring throw.
-            if (java_name.Substring(0, 3) == RalnoRio_Strings.SearchJava.jdk)
+            // Only folders whose name starts with the jdk marker get processed.
+            if (java_name.StartsWith(RalnoRio_Strings.SearchJava.jdk, StringComparison.Ordinal))
             {
                 java_name = java_name.Replace(RalnoRio_Strings.SearchJava.jdk, RalnoRio_Strings.SearchJava.jre);
-                // The release file is read before the exe check, so a folder without one throws
-                // instead of returning null.
+                // A folder without a release file is skipped.
+                if (!System.IO.File.Exists(_path + RalnoRio_Strings.SearchJava.java_release))
+                    return null;
                 string java_release = System.IO.File.ReadAllText(_path + RalnoRio_Strings.SearchJava.java_release);
                 if (java_release == "")
                     return null;
@@ -431,6 +432,8 @@ namespace Base
             if (java_name.Substring(0, 3) == RalnoRio_Strings.SearchJava.jdk)
             {
                 java_name = java_name.Replace(RalnoRio_Strings.SearchJava.jdk, RalnoRio_Strings.SearchJava.jre);
+                if (!System.IO.File.Exists(_path + RalnoRio_Strings.SearchJava.java_release))
+                    return null;
                 string java_release = System.IO.File.ReadAllText(_path + RalnoRio_Strings.SearchJava.java_release);
                 if (java_release == "")
                     return null;

@@ -320,6 +320,9 @@ namespace Base
                 }
                 catch (Exception)
                 {
+                    // A parent json that cannot be read or merged fails the start in InitRun
+                    // instead of launching with the parent's libraries left out.
+                    throw;
                 }
             }
             return json;
@@ -450,7 +453,7 @@ namespace Base
                         
                     }
                 }
-                librares = "-cp " + librares + m_main_jar + " " + m_main_class;
+                librares = "-cp \"" + librares + m_main_jar + "\" " + m_main_class;
                 LogClass.Write(librares);
                 //-Djava.library.path=共享模组目录 -cp 依赖吧+ " " + 版本名 + " " + 结尾 + " " + 参数
                 return librares;
@@ -468,14 +471,14 @@ namespace Base
             {
                 //已有本版本的natives，应该是31x，或者下载次的
                 _path = m_path_work + @"\natives";
-                return "-Djava.library.path=" + _path;
+                return "-Djava.library.path=\"" + _path + "\"";
             }
             //存在依赖库
             if (Directory.Exists(Directory.GetParent(m_path).Parent.FullName + @"\natives"))
             {
                 //Foge或者在服务器方式
                 _path = m_path_work + @"\natives";
-                return "-Djava.library.path=" + _path;
+                return "-Djava.library.path=\"" + _path + "\"";
             }
             //natives不存在
             _path = m_path + @"\natives";

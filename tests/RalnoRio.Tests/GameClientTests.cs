@@ -173,6 +173,20 @@ namespace RalnoRio.Tests
             Assert.EndsWith("--versionType release", fit.SetArguments("Steve", "uuid", "token", "RalnoRio", "legacy", ""));
         }
 
+        //游戏目录和版本名带空格时，natives 路径和 -cp 各是一个参数
+        [Fact]
+        public void LaunchArguments_PathsWithSpaceAreQuoted()
+        {
+            string game = Path.Combine(m_root, "my game", ".minecraft");
+            string dir = MakeVersion(game, "my 1.12.2", "{'id':'1.12.2','assets':'1.12','mainClass':'net.minecraft.client.main.Main','minecraftArguments':'','libraries':[]}");
+            File.WriteAllText(Path.Combine(dir, "my 1.12.2.jar"), "");
+            Directory.CreateDirectory(Path.Combine(game, "natives"));
+            StartMinecraft start = new StartMinecraft(new JAVA_VER { ver = "1.8", exe = "java", x64 = true }, Read(dir));
+
+            Assert.True(start.InitRun());
+            Assert.EndsWith(" -Djava.library.path=\"" + game + "\\natives\" -cp \"versions\\my 1.12.2\\my 1.12.2.jar\" net.minecraft.client.main.Main", start.GetBaseCommand());
+        }
+
         //建一个 Java 目录: release 文件和 bin/java.exe
         private static string MakeJava(string _parent, string _name, string _arch)
         {
@@ -214,6 +228,39 @@ namespace RalnoRio.Tests
 
             Assert.Equal(_x64, java.x64);
             Assert.EndsWith(_x64 ? "(64位)" : "(32位)", java.show_name);
+        }
+
+        //搜索时跳过没有 release 文件或名字不足三个字符的目录，其余照常找到
+        [Fact]
+        public void JavaFolder_SearchSkipsUnreadableFolders()
+        {
+            string jdks = Path.Combine(m_root, "jdks");
+            string good = MakeJava(jdks, "jdk1.8.0_301", "amd64");
+            foreach (string name in new[] { "jdk-norelease", "8" })
+            {
+                Directory.CreateDirectory(Path.Combine(jdks, name, "bin"));
+                File.WriteAllText(Path.Combine(jdks, name, "bin", "java.exe"), "");
+            }
+
+            Assert.Equal(good, Assert.Single(SearchJava.SearchJavaPathFromPath(m_root)).path);
+        }
+
+        //刷新后不再合格的 Java 从列表中去掉，不留空项
+        [Fact]
+        public void JavaFolder_ReloadDropsRuntimeThatNoLongerQualifies()
+        {
+            string old = MakeJava(m_root, "jdk1.8.0_old", "amd64");
+            string good = MakeJava(m_root, "jdk1.8.0_301", "amd64");
+            File.Delete(Path.Combine(old, "bin", "java.exe"));
+            SearchJava.m_java_list.AddRange(new[] { new JAVA_VER { path = old }, new JAVA_VER { path = good } });
+
+            SearchJava.ReloadJavaVer();
+
+            Assert.Equal(good, ((JAVA_VER)Assert.Single(SearchJava.m_java_list)).path);
+            Assert.Equal(good, SearchJava.AutoSelectJava().path);
+            Assert.Equal(good, SearchJava.AutoSelectJava(new JArray("1.8")).path);
+            Assert.Equal(good, SearchJava.GetJavaVer("1.8").path);
+            Assert.Equal(good, SearchJava.GetJavaFromPath(good).path);
         }
 
         private static JAVA_VER Java(string _parent, string _ver, bool _x64)
