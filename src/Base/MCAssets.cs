@@ -25,16 +25,13 @@ namespace Base
                 {
                     if (File.Exists(_object.old_full_name))
                     {
-                        // A present file whose hash differs is neither replaced nor downloaded
-                        // again; only a missing file triggers a download.
+                        // A present file is kept only when its hash matches; any other is
+                        // downloaded again.
                         if (MCHash.MCHashSHA1.HashSHA1File(_object.old_full_name) == _object.hash)
                             continue;
                     }
-                    else
-                    {
-                        this.DownloadMCLegacy(_object);
-                    }
 
+                    this.DownloadMCLegacy(_object);
                     continue;
                 }
 
@@ -43,10 +40,8 @@ namespace Base
                     if (MCHash.MCHashSHA1.HashSHA1File(_object.full_name) == _object.hash)
                         continue;
                 }
-                else
-                {
-                    this.DownloadMCObject(_object);
-                }
+
+                this.DownloadMCObject(_object);
             }
 
             return true;

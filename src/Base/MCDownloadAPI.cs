@@ -29,8 +29,7 @@ namespace Base
         }
 
         /// <summary>
-        /// Missing source is not an error; still returns true. File.Move throws if _file already
-        /// exists.
+        /// Missing source is not an error; still returns true. An existing _file is replaced.
         /// </summary>
         public bool MoveFileTry(string _cache_file, string _file)
         {
@@ -41,6 +40,8 @@ namespace Base
                 if(Directory.Exists(sPath) == false)
                     Directory.CreateDirectory(sPath);
 
+                if (File.Exists(_file))
+                    File.Delete(_file);
                 File.Move(_cache_file, _file);
             }
             return true;
@@ -63,19 +64,13 @@ namespace Base
                 WebDownKai webApiClient1 = new WebDownKai();
                 webApiClient1.DownloadFile(_url, cache_file);
 
-                // If _file already exists, returns true without checking the downloaded hash.
-                if (!File.Exists(_file))
+                if (MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
                 {
-                    if (MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
-                    {
-                        this.MoveFileTry(_cache_file, _file);
-                        return true;
-                    }
-
-                    return false;
+                    this.MoveFileTry(_cache_file, _file);
+                    return true;
                 }
 
-                return true;
+                return false;
             }
             catch (Exception)
             {
@@ -104,19 +99,13 @@ namespace Base
                 WebDownKai webApiClient1 = new WebDownKai();
                 webApiClient1.DownloadFile(_url, cache_file);
 
-                // An existing target counts as success even if the download was not verified.
-                if (!File.Exists(_file))
+                if (MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
                 {
-                    if (MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
-                    {
-                        File.Copy(_cache_file, _file, true);
-                        return true;
-                    }
-
-                    return false;
+                    File.Copy(_cache_file, _file, true);
+                    return true;
                 }
 
-                return true;
+                return false;
             }
             catch (Exception)
             {

@@ -268,9 +268,10 @@ namespace Base
             // 读取服务器返回信息
             string url = _url;
             string save_path = _save_path;
+            WebResponse response = null;
             try
             {
-                WebResponse response = ((HttpWebRequest)WebRequest.Create(url)).GetResponse();
+                response = ((HttpWebRequest)WebRequest.Create(url)).GetResponse();
                 // A text content type is taken as an error page rather than a file, and reports
                 // failure without creating the file.
                 if (!response.ContentType.ToLower().StartsWith("text/")) // 简易辨认是否为文件
@@ -305,9 +306,8 @@ namespace Base
 
                                 // The progress display is updated only when the whole percent
                                 // changes; for example, 51200 of 1024000 bytes is 5. With no
-                                // content length, SumLength is -1 and the computed value goes
-                                // negative.
-                                if ((int)((double)down_length / SumLength * 100) != NowValue)
+                                // content length, SumLength is -1 and no progress is shown.
+                                if (SumLength > 0 && (int)((double)down_length / SumLength * 100) != NowValue)
                                 {
                                     NowValue = (int)((double)down_length / SumLength * 100);
                                     RalnoRio.Win.DownloadClient.ShowDownload(NowValue);
@@ -327,6 +327,7 @@ namespace Base
                 }
                 else
                 {
+                    response.Close();
                     return false;
                 }
 
@@ -334,6 +335,8 @@ namespace Base
             }
             catch (Exception)
             {
+                if (response != null)
+                    response.Close();
                 return false;
             }
         }

@@ -434,7 +434,7 @@ namespace Base
 
                                     PercentSize = (int)(((double)SourceFileLongDownSize / (double)SourceFileLong) * 100);
 
-                                    if (PercentSize != NowPec)
+                                    if (SourceFileLong > 0 && PercentSize != NowPec)
                                     {
                                         NowPec = PercentSize;
 
@@ -455,7 +455,10 @@ namespace Base
                     }
                 }
                 else
+                {
+                    webRespon.Close();
                     return false;
+                }
                 #endregion
 
             }

@@ -104,11 +104,11 @@ namespace Base
             {
                 if (DownIndexJson(_game.MinecraftAssets, jsonPath))
                 {
-                    CheckClientIndex(_game);
+                    return CheckClientIndex(_game);
                 }
             }
 
-            return true;
+            return false;
         }
 
 
@@ -210,11 +210,11 @@ namespace Base
             {
                 if (DownIndexJson(_game.MinecraftAssets, jsonPath))
                 {
-                    CheckClientIndexLang(_game);
+                    return CheckClientIndexLang(_game);
                 }
             }
 
-            return true;
+            return false;
         }
 
 

@@ -143,14 +143,15 @@ namespace Base
         {
             try
             {
-                using (ZipFile zip = ZipFile.Read(_zip_file))
+                using (ZipFile zip = ZipFile.Read(_zip_file, new ReadOptions { Encoding = Encoding.Default }))
                 {
                     foreach (ZipEntry item in zip)
                     {
                         Stream stream = new MemoryStream();
                         item.Extract(stream);
                         stream.Position = 0;
-                        string fname = Encoding.ASCII.GetString(zip.AlternateEncoding.GetBytes(item.FileName));
+                        // Names without the UTF-8 flag are read in the system's default code page.
+                        string fname = item.FileName;
                         // Entries whose resolved path would land outside _path are dropped, which
                         // blocks names built with ".." segments.
                         if (!IsInsideFolder(_path, fname))
@@ -166,7 +167,8 @@ namespace Base
                         {
                             Directory.CreateDirectory(file_path);
                         }
-                        File.WriteAllBytes(_path + "\\" + fname, StreamToBytes(stream));
+                        if (!item.IsDirectory)
+                            File.WriteAllBytes(_path + "\\" + fname, StreamToBytes(stream));
                         stream.Close();
                     }
 

@@ -100,6 +100,30 @@ namespace RalnoRio.Tests
         }
 
         [Fact]
+        public void AssetDownloadReplacesACorruptFile()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ralnorio-asset-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string hash = "2ce27b4845f7420af7e8e9697384d0f06e7b077f";
+                string target = Path.Combine(dir, hash);
+                File.WriteAllText(target, "corrupt");
+
+                Assert.True(new MCDownloadAPI().DownloadAndCopy(MCDownloadAPI.URL_RESOURCES_LIBRARIES + "2c/" + hash, Path.Combine(dir, "cache"), target, hash));
+                Assert.Equal(hash, MCHashSHA1.HashSHA1File(target));
+
+                File.WriteAllText(target, "corrupt");
+                Assert.True(new MCDownloadAPI().DownloadAndMove("http://none.example/", Path.Combine(dir, "cache"), target, hash));
+                Assert.Equal(hash, MCHashSHA1.HashSHA1File(target));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void UpdateListIsRead()
         {
             JObject json = ELFUpdata.GetUpdataJson();

@@ -54,6 +54,23 @@ namespace RalnoRio.Tests
         }
 
         [Fact]
+        public void UnZipBaseUnpacksWhatToZipPacks()
+        {
+            string source = Path.Combine(m_dir, "world");
+            Directory.CreateDirectory(Path.Combine(source, "资源"));
+            Directory.CreateDirectory(Path.Combine(source, "region"));
+            File.WriteAllText(Path.Combine(source, "资源", "说明.txt"), "x");
+            string zip = Path.Combine(m_dir, "world.zip");
+            Zip.ToZip(source, zip);
+            string target = Path.Combine(m_dir, "out");
+
+            Assert.True(Zip.UnZipBase(zip, target));
+
+            Assert.Equal("x", File.ReadAllText(Path.Combine(target, "资源", "说明.txt")));
+            Assert.True(Directory.Exists(Path.Combine(target, "region")));
+        }
+
+        [Fact]
         public void ModInfoPrefersMcmodInfoOverModsToml()
         {
             string both = MakeZip("both.jar", "mods.toml", "mcmod.info");
