@@ -82,8 +82,8 @@ namespace Base
 		private void LoadGameAndJavaList()
 		{
 			// The Java search and save only run when no saved Java list could be loaded. A list
-			// that loads successfully is reused as is, even if runtimes have since been installed
-			// or removed.
+			// that loads successfully is reused without its removed runtimes, and runtimes
+			// installed since are not searched for.
 			if (!SearchJava.Load())
 			{
 				// 搜索Java添加到列表

@@ -123,6 +123,7 @@ namespace RalnoRio {
                     // The bitmap is encoded as PNG so that ImageSourceConverter can decode it from
                     // the stream into a WPF ImageSource.
                     win_fm_bmp.Save(m_stream, System.Drawing.Imaging.ImageFormat.Png);
+                    m_stream.Seek(0, System.IO.SeekOrigin.Begin);
                     return ((System.Windows.Media.ImageSource)(conv.ConvertFrom(m_stream)));
                 }
 

@@ -223,31 +223,39 @@ namespace UIThread
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static DownloadState DownloadElfSkin(MAIN_DOWNLOAD_ITEM _item)
 		{
-			_item.state = DownloadState.Download;
-			MCHttpRequest.DownloadCallBack call = new MCHttpRequest.DownloadCallBack(MainUIDownload.DownloadCallBack);
-			MainUIDownload.SetMessage("");
-			Uri uri = new Uri(_item.url);
-			string requestUriString = "http://test.download.example" + uri.Host + uri.LocalPath;
-			string fileName = Path.GetFileName(requestUriString);
-			string str = MainUIDownload.GetObjectCachePath() + "\\" + fileName;
-			string str2 = MainUIDownload.GetElfSkinCachePath() + "\\" + fileName;
-			DownloadReturn downloadReturn = MCHttpRequest.DownloadBase(requestUriString, str, call, _item.touken);
-			if (downloadReturn == DownloadReturn.OK)
+			try
 			{
-				File.Copy(str, str2, true);
-				File.Delete(str);
-				Process.Start(str2);
-				MainUIThread.RunOnUIThread(delegate
+				_item.state = DownloadState.Download;
+				MCHttpRequest.DownloadCallBack call = new MCHttpRequest.DownloadCallBack(MainUIDownload.DownloadCallBack);
+				MainUIDownload.SetMessage("");
+				Uri uri = new Uri(_item.url);
+				string requestUriString = "http://test.download.example" + uri.Host + uri.LocalPath;
+				string fileName = Path.GetFileName(requestUriString);
+				string str = MainUIDownload.GetObjectCachePath() + "\\" + fileName;
+				string str2 = MainUIDownload.GetElfSkinCachePath() + "\\" + fileName;
+				DownloadReturn downloadReturn = MCHttpRequest.DownloadBase(requestUriString, str, call, _item.touken);
+				if (downloadReturn == DownloadReturn.OK)
 				{
-					MainUIThread.frmMain.UpdataWebBrowserSkin();
-				});
-				_item.state = DownloadState.OK;
+					File.Copy(str, str2, true);
+					File.Delete(str);
+					Process.Start(str2);
+					MainUIThread.RunOnUIThread(delegate
+					{
+						MainUIThread.frmMain.UpdataWebBrowserSkin();
+					});
+					_item.state = DownloadState.OK;
+				}
+				else
+				{
+					MainUIDownload.DownloadReturnOhter(_item, downloadReturn);
+				}
+				return _item.state;
 			}
-			else
+			catch (Exception)
 			{
-				MainUIDownload.DownloadReturnOhter(_item, downloadReturn);
+				MainUIDownload.DownloadReturnOhter(_item, DownloadReturn.Error);
+				return _item.state;
 			}
-			return _item.state;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
