@@ -327,7 +327,6 @@ namespace Base
                 }
                 else
                 {
-                    response.Close();
                     return false;
                 }
 
@@ -335,9 +334,12 @@ namespace Base
             }
             catch (Exception)
             {
+                return false;
+            }
+            finally
+            {
                 if (response != null)
                     response.Close();
-                return false;
             }
         }
 
