@@ -8,7 +8,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -25,7 +24,6 @@ namespace UIThread
 
 		public static MAIN_DOWNLOAD_ITEM m_item;
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void StopThisDownload()
 		{
 			try
@@ -40,7 +38,6 @@ namespace UIThread
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void UpdataDownloadCenter()
 		{
 			MainUIThread.RunOnUIThread(delegate
@@ -58,7 +55,6 @@ namespace UIThread
 			});
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void AddDownloadItem(MAIN_DOWNLOAD_ITEM _item)
 		{
 			_item.state = DownloadState.Waiting;
@@ -75,7 +71,6 @@ namespace UIThread
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static MAIN_DOWNLOAD_ITEM GetCanUseDownloadItem()
 		{
 			lock (MainUIDownload.m_queue.SyncRoot)
@@ -91,14 +86,12 @@ namespace UIThread
 			return null;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void DeleteItem(MAIN_DOWNLOAD_ITEM _item)
 		{
 			MainUIDownload.m_queue.Remove(_item);
 			MainUIDownload.UpdataDownloadCenter();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void ThreadDownload()
 		{
 			MainUIDownload.Show(true);
@@ -177,7 +170,6 @@ namespace UIThread
 			MainUIDownload.Show(false);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static DownloadState DownloadShadowPack(MAIN_DOWNLOAD_ITEM _item)
 		{
 			_item.state = DownloadState.Download;
@@ -196,7 +188,6 @@ namespace UIThread
 			return _item.state;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static DownloadState DownloadMod(MAIN_DOWNLOAD_ITEM _item)
 		{
 			_item.state = DownloadState.Download;
@@ -220,7 +211,6 @@ namespace UIThread
 			return _item.state;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static DownloadState DownloadElfSkin(MAIN_DOWNLOAD_ITEM _item)
 		{
 			try
@@ -258,7 +248,6 @@ namespace UIThread
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static DownloadState DownloadGameObject(MAIN_DOWNLOAD_ITEM _item)
 		{
 			_item.state = DownloadState.Download;
@@ -276,7 +265,6 @@ namespace UIThread
 			return _item.state;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static DownloadState DownloadGameClient(MAIN_DOWNLOAD_ITEM _item)
 		{
 			_item.state = DownloadState.Download;
@@ -295,7 +283,6 @@ namespace UIThread
 			return _item.state;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static DownloadState DownloadJava(MAIN_DOWNLOAD_ITEM _item)
 		{
 			_item.state = DownloadState.Download;
@@ -328,7 +315,6 @@ namespace UIThread
 			return _item.state;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static DownloadState DownloadResource(MAIN_DOWNLOAD_ITEM _item)
 		{
 			try
@@ -390,7 +376,6 @@ namespace UIThread
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void DownloadReturnOhter(MAIN_DOWNLOAD_ITEM _item, DownloadReturn _ret)
 		{
 			if (_ret == DownloadReturn.Stop)
@@ -407,7 +392,6 @@ namespace UIThread
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string GetResPackCachePath()
 		{
 			string result = MCDirectory.CheckAndCreateDirectory(Directory.GetCurrentDirectory() + "\\.minecraft\\resourcepacks");
@@ -418,7 +402,6 @@ namespace UIThread
 			return result;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string GetObjectCachePath()
 		{
 			string result = MCDirectory.CheckAndCreateDirectory(Directory.GetCurrentDirectory() + "\\Download\\objects\\");
@@ -429,7 +412,6 @@ namespace UIThread
 			return result;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string GetElfSkinCachePath()
 		{
 			string result = MCDirectory.CheckAndCreateDirectory(Directory.GetCurrentDirectory());
@@ -440,7 +422,6 @@ namespace UIThread
 			return result;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static bool DownloadCallBack(int _proportion)
 		{
 			MainUIDownload.m_item.progress = _proportion;
@@ -448,7 +429,6 @@ namespace UIThread
 			return true;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void Show(bool _open)
 		{
 			MainUIThread.RunOnUIThread(delegate
@@ -468,7 +448,6 @@ namespace UIThread
 			});
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void ShowCloseButton(bool _open)
 		{
 			MainUIThread.RunOnUIThread(delegate
@@ -486,7 +465,6 @@ namespace UIThread
 			});
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void SetMessage(string _str)
 		{
 			MainUIThread.RunOnUIThread(delegate
@@ -495,7 +473,6 @@ namespace UIThread
 			});
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void SetProgress(int _progress)
 		{
 			MainUIThread.RunOnUIThread(delegate
@@ -505,7 +482,6 @@ namespace UIThread
 			});
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void SetIsIndeterminate(bool _open)
 		{
 			MainUIThread.RunOnUIThread(delegate

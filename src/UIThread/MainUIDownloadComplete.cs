@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -30,7 +29,6 @@ namespace UIThread
         private DownloadType m_type;
 
         public event PropertyChangedEventHandler PropertyChanged {
-            [MethodImpl (MethodImplOptions.NoInlining)]
             add
             {
                 // Lock-free subscribe: combine with the handler just read and retry if another
@@ -45,7 +43,6 @@ namespace UIThread
                         System.Threading.Interlocked.CompareExchange ( ref m_propertyChanged, hassNewHandler, newHandler );
                 } while (previousHandler != newHandler);
             }
-            [MethodImpl (MethodImplOptions.NoInlining)]
             remove
             {
                 // Lock-free unsubscribe, retrying the same way as add until no other thread has
@@ -62,51 +59,35 @@ namespace UIThread
             }
         }
         public string url {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => m_url;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set => m_url = value;
         }
         public string showName {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => m_showName;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set => m_showName = value;
         }
         public string cachePath {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => m_cachePath;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set => m_cachePath = value;
         }
         public string usePath {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => m_usePath;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set => m_usePath = value;
         }
         public string completeTime {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => m_completeTime;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set => m_completeTime = value;
         }
         public string itemGuid {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => m_itemGuid;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set => m_itemGuid = value;
         }
         public ImageSource image {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => m_image;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set => m_image = value;
         }
         public DownloadType type {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get => m_type;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set => m_type = value;
         }
     }
@@ -125,45 +106,31 @@ namespace UIThread
         private DownloadType m_type;
 
         public string url {
-            [MethodImpl( MethodImplOptions.NoInlining )]
             get => m_url;
-            [MethodImpl( MethodImplOptions.NoInlining )]
             set => m_url = value;
         }
         public string showName {
-            [MethodImpl( MethodImplOptions.NoInlining )]
             get => m_showName;
-            [MethodImpl( MethodImplOptions.NoInlining )]
             set => m_showName = value;
         }
         public string cachePath {
-            [MethodImpl( MethodImplOptions.NoInlining )]
             get => m_cachePath;
-            [MethodImpl( MethodImplOptions.NoInlining )]
             set => m_cachePath = value;
         }
         public string usePath {
-            [MethodImpl( MethodImplOptions.NoInlining )]
             get => m_usePath;
-            [MethodImpl( MethodImplOptions.NoInlining )]
             set => m_usePath = value;
         }
         public string completeTime {
-            [MethodImpl( MethodImplOptions.NoInlining )]
             get => m_completeTime;
-            [MethodImpl( MethodImplOptions.NoInlining )]
             set => m_completeTime = value;
         }
         public string itemGuid {
-            [MethodImpl( MethodImplOptions.NoInlining )]
             get => m_itemGuid;
-            [MethodImpl( MethodImplOptions.NoInlining )]
             set => m_itemGuid = value;
         }
         public DownloadType type {
-            [MethodImpl( MethodImplOptions.NoInlining )]
             get => m_type;
-            [MethodImpl( MethodImplOptions.NoInlining )]
             set => m_type = value;
         }
     }
@@ -178,16 +145,12 @@ namespace UIThread
 
         public Hashtable hash
         {
-            [MethodImpl( MethodImplOptions.NoInlining )]
             get => m_hash;
-            [MethodImpl( MethodImplOptions.NoInlining )]
             set => m_hash = value;
         }
         public Action action
         {
-            [MethodImpl( MethodImplOptions.NoInlining )]
             get => m_action;
-            [MethodImpl( MethodImplOptions.NoInlining )]
             set => m_action = value;
         }
     }
@@ -212,14 +175,12 @@ namespace UIThread
         /// </summary>
         public static ArrayList m_multiCompleteEventIdList = new ArrayList();
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void AddMultiCompleteEvent( Hashtable _list )
         {
             // The table should start with every guid set to false, so the group counts as finished
             // only after each one completes.
             m_multiCompleteEventIdList.Add( _list );
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void MultiCompleteEvent( MAIN_DOWNLOAD_ITEM _item )
         {
 
@@ -238,7 +199,6 @@ namespace UIThread
                 CheckMultiCompleteEvent( list );
             }
         }
-        [MethodImpl( MethodImplOptions.NoInlining )]
         public static bool CheckMultiCompleteEvent( Hashtable _item )
         {
             int count = 0;
@@ -260,7 +220,6 @@ namespace UIThread
 
             return false;
         }
-        [MethodImpl( MethodImplOptions.NoInlining )]
         public static void AddComplete( MAIN_DOWNLOAD_ITEM _item )
         {
             MinecraftBase.MCRESPACK resPack = null;
@@ -310,7 +269,6 @@ namespace UIThread
             Save();
             UpdataToWindow();
         }
-        [MethodImpl( MethodImplOptions.NoInlining )]
         public static void DelComplete( MAIN_DOWNLOAD_COMPLETE _item )
         {
             // Remove uses reference equality here, so only the same instance that is in the list
@@ -319,7 +277,6 @@ namespace UIThread
             Save();
             UpdataToWindow();
         }
-        [MethodImpl( MethodImplOptions.NoInlining )]
         public static void DelCompleteAll( bool _del_file )
         {
             if( _del_file == true )
@@ -356,7 +313,6 @@ namespace UIThread
             Save();
             UpdataToWindow();
         }
-        [MethodImpl( MethodImplOptions.NoInlining )]
         public static void UpdataToWindow()
         {
             // Copy the list into an array before switching to the UI thread, so the view binds to
@@ -370,7 +326,6 @@ namespace UIThread
                 MainUIThread.frmMain.downloadCenter.listViewDownloadComplete.ItemsSource = items;
             });
         }
-        [MethodImpl( MethodImplOptions.NoInlining )]
         public static void Load()
         {
             //load data
@@ -421,7 +376,6 @@ namespace UIThread
             }
         }
         //current data to save
-        [MethodImpl( MethodImplOptions.NoInlining )]
         public static void Save()
         {
 

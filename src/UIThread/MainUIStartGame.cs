@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows;
 
@@ -21,7 +20,6 @@ namespace UIThread
         public static MainWindow frmMain = null;
 
         //初始化UI
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void MainUIThreadInit(MainWindow _frmMain)
         {
             // This keeps the main window so the static helpers can reach its controls through the
@@ -30,7 +28,6 @@ namespace UIThread
         }
 
         //弹出ＭｅｓｓａｇｅＢｏｘ
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void ShowMainMessageBox( string _message )
         {
             MainUIThread.RunOnUIThread(() =>
@@ -43,7 +40,6 @@ namespace UIThread
         }
 
         //获取java，如果失败直接返回空
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static JAVA_VER CheckJava(JAVA_VER _java)
         {
             JAVA_VER _new_java = null;
@@ -80,7 +76,6 @@ namespace UIThread
         }
 
         //获取游戏数据，如果失败直接返回空
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool CheckGame( MCGAMECLIENT _game)
         {
             if (_game == null)
@@ -110,7 +105,6 @@ namespace UIThread
         }
 
         //检查游戏依赖包文件是否存在 如果错误返回false
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool CheckGameResPack( MCGAMECLIENT _game )
         {
             // Any IO failure while scanning counts as missing resources, not as an error.
@@ -141,7 +135,6 @@ namespace UIThread
         }
 
         //玩家用户名（兼容以前版本）
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static String CheckPlayName()
         {
             //正版登录
@@ -199,7 +192,6 @@ namespace UIThread
         }
 
         //检查java与当前游戏是否匹配，如果不匹配则开始自动搜索适配的java，如果没有找到匹配的则提示用户是否自动下载(需要使用镜像源中的java库)
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static RET_CHECK_CLIENT_JAVAVERSION CheckClientJavaVersion( MCGAMECLIENT _game, JAVA_VER _java )
         {
             RET_CHECK_CLIENT_JAVAVERSION ret = new RET_CHECK_CLIENT_JAVAVERSION();
@@ -265,7 +257,6 @@ namespace UIThread
         }
 
         //爆金锭检查
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static RET_CHECK_CLIENT_JAVAVERSION CheckClientForgeAndJava(MCGAMECLIENT _game, JAVA_VER _java)
         {
             // This runs after the general version check, so it can override that check's choice.
@@ -307,7 +298,6 @@ namespace UIThread
         }
 
         //等待游戏窗口激活，如果失败直接返回空
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool WaitGameRun( System.Diagnostics.Process _process )
         {
             //进行20秒检测 每500毫秒进行一次检测
@@ -344,7 +334,6 @@ namespace UIThread
             Hide,
             UpdataText,
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void SetStartGameUIState( GameStartUIState _state )
         {
             switch (_state)
@@ -368,7 +357,6 @@ namespace UIThread
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void SetStartGameUIState(GameStartUIState _state, string _text )
         {
             switch (_state)
@@ -388,7 +376,6 @@ namespace UIThread
         #endregion
 
         #region 启动游戏主线程
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void ThreadStartGame()
         {
             try
@@ -574,7 +561,6 @@ namespace UIThread
         }
 
         //计数器重新设置为指定客户端
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void CounterUpdata( MCGAMECLIENT _game )
         {
             //集成统计功能
@@ -595,7 +581,6 @@ namespace UIThread
         }
 
         //验证用户,如果失败直接返回空
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static LOGINDATA AuthMojang( string _email, string _password )
         {
             LOGINDATA t_logindata = null;
@@ -650,7 +635,6 @@ namespace UIThread
         }
 
         //运行游戏并等待游戏窗口出现
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void CoreRun( JAVA_VER _java, MCGAMECLIENT _game, int _mem, 
             MCGAMESIZE _game_size, string _login_mode, string _player_name, string _player_uuid, string _player_access_token )
         {
@@ -703,7 +687,6 @@ namespace UIThread
         }
 
         //泛型的窗口查找方法，可以检查特定窗口实例是否已存在，并且可以根据窗口的 Name 属性来区分不同的窗口
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool IsWindowOpen<T>(string name = "") where T : Window
         {
             if (!string.IsNullOrEmpty(name))
