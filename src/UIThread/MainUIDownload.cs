@@ -219,16 +219,16 @@ namespace UIThread
 				MCHttpRequest.DownloadCallBack call = new MCHttpRequest.DownloadCallBack(MainUIDownload.DownloadCallBack);
 				MainUIDownload.SetMessage("");
 				Uri uri = new Uri(_item.url);
-				string requestUriString = "http://test.download.example" + uri.Host + uri.LocalPath;
-				string fileName = Path.GetFileName(requestUriString);
-				string str = MainUIDownload.GetObjectCachePath() + "\\" + fileName;
-				string str2 = MainUIDownload.GetElfSkinCachePath() + "\\" + fileName;
-				DownloadReturn downloadReturn = MCHttpRequest.DownloadBase(requestUriString, str, call, _item.touken);
+				string downloadUrl = "http://test.download.example" + uri.Host + uri.LocalPath;
+				string fileName = Path.GetFileName(downloadUrl);
+				string downloadPath = MainUIDownload.GetObjectCachePath() + "\\" + fileName;
+				string skinPath = MainUIDownload.GetElfSkinCachePath() + "\\" + fileName;
+				DownloadReturn downloadReturn = MCHttpRequest.DownloadBase(downloadUrl, downloadPath, call, _item.touken);
 				if (downloadReturn == DownloadReturn.OK)
 				{
-					File.Copy(str, str2, true);
-					File.Delete(str);
-					Process.Start(str2);
+					File.Copy(downloadPath, skinPath, true);
+					File.Delete(downloadPath);
+					Process.Start(skinPath);
 					MainUIThread.RunOnUIThread(delegate
 					{
 						MainUIThread.frmMain.UpdataWebBrowserSkin();
@@ -322,23 +322,23 @@ namespace UIThread
 				MainUIDownload.SetMessage("");
 				_item.state = DownloadState.Download;
 				Uri uri = new Uri(_item.url);
-				string requestUriString = "http://test.download.example" + uri.Host + uri.LocalPath;
-				string fileName = Path.GetFileName(requestUriString);
-				string str = MainUIDownload.GetObjectCachePath() + "\\" + fileName;
-				string str2 = MCDirectory.CheckAndCreateDirectory(_item.game.MinecraftRunPath + "\\resourcepacks\\") + fileName;
-				string str3 = MainUIDownload.GetResPackCachePath() + "\\" + fileName;
-				_item.usePath = str2;
-				_item.cachePath = str3;
-				if (File.Exists(str3))
+				string downloadUrl = "http://test.download.example" + uri.Host + uri.LocalPath;
+				string fileName = Path.GetFileName(downloadUrl);
+				string downloadPath = MainUIDownload.GetObjectCachePath() + "\\" + fileName;
+				string packPath = MCDirectory.CheckAndCreateDirectory(_item.game.MinecraftRunPath + "\\resourcepacks\\") + fileName;
+				string cachedPackPath = MainUIDownload.GetResPackCachePath() + "\\" + fileName;
+				_item.usePath = packPath;
+				_item.cachePath = cachedPackPath;
+				if (File.Exists(cachedPackPath))
 				{
-					File.Copy(str3, str2, true);
+					File.Copy(cachedPackPath, packPath, true);
 					MainUIThread.RunOnUIThread(delegate
 					{
 						WinPopMsgRunGame.Load(_item.showName + ")", _item.game);
 					});
 					if (_item.use)
 					{
-						MCResourcePacks.UseThisResourcePack(_item.game, fileName, str2);
+						MCResourcePacks.UseThisResourcePack(_item.game, fileName, packPath);
 					}
 					MainUIDownload.SetProgress(100);
 					_item.state = DownloadState.OK;
@@ -346,18 +346,18 @@ namespace UIThread
 				else
 				{
 					MCHttpRequest.DownloadCallBack call = new MCHttpRequest.DownloadCallBack(MainUIDownload.DownloadCallBack);
-					DownloadReturn downloadReturn = MCHttpRequest.DownloadBase(requestUriString, str, call, _item.touken);
+					DownloadReturn downloadReturn = MCHttpRequest.DownloadBase(downloadUrl, downloadPath, call, _item.touken);
 					if (downloadReturn == DownloadReturn.OK)
 					{
-						File.Move(str, str3);
-						File.Copy(str3, str2, true);
+						File.Move(downloadPath, cachedPackPath);
+						File.Copy(cachedPackPath, packPath, true);
 						MainUIThread.RunOnUIThread(delegate
 						{
 							WinPopMsgRunGame.Load(_item.showName + ")", _item.game);
 						});
 						if (_item.use)
 						{
-							MCResourcePacks.UseThisResourcePack(_item.game, fileName, str2);
+							MCResourcePacks.UseThisResourcePack(_item.game, fileName, packPath);
 						}
 						MainUIDownload.SetMessage("");
 						_item.state = DownloadState.OK;
