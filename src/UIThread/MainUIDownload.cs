@@ -477,8 +477,8 @@ namespace UIThread
 		{
 			MainUIThread.RunOnUIThread(delegate
 			{
-				MainWindow.thisFrm.progressDownload.Value = (double)_progress;
-				MainWindow.thisFrm.progressBarDownload.Value = (double)_progress;
+				MainWindow.thisFrm.progressDownload.Value = _progress;
+				MainWindow.thisFrm.progressBarDownload.Value = _progress;
 			});
 		}
 

@@ -312,7 +312,7 @@ namespace UIThread
                 }
 
                 //当游戏窗口出现时返回
-                if ( _process.MainWindowHandle != (IntPtr)0 )
+                if ( _process.MainWindowHandle != IntPtr.Zero )
                 {
                     return true;
                 }
