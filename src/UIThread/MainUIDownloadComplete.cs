@@ -34,28 +34,28 @@ namespace UIThread
                 // Lock-free subscribe: combine with the handler just read and retry if another
                 // thread changed m_propertyChanged in between.
                 var previousHandler = m_propertyChanged;
-                PropertyChangedEventHandler newHandler;
+                PropertyChangedEventHandler currentHandler;
                 do
                 {
-                    newHandler = previousHandler;
-                    PropertyChangedEventHandler hassNewHandler = (PropertyChangedEventHandler) Delegate.Combine (newHandler, value);
+                    currentHandler = previousHandler;
+                    PropertyChangedEventHandler updatedHandler = (PropertyChangedEventHandler) Delegate.Combine (currentHandler, value);
                     previousHandler =
-                        System.Threading.Interlocked.CompareExchange ( ref m_propertyChanged, hassNewHandler, newHandler );
-                } while (previousHandler != newHandler);
+                        System.Threading.Interlocked.CompareExchange ( ref m_propertyChanged, updatedHandler, currentHandler );
+                } while (previousHandler != currentHandler);
             }
             remove
             {
                 // Lock-free unsubscribe, retrying the same way as add until no other thread has
                 // changed the field.
                 var previousHandler = m_propertyChanged;
-                PropertyChangedEventHandler newHandler;
+                PropertyChangedEventHandler currentHandler;
                 do
                 {
-                    newHandler = previousHandler;
-                    PropertyChangedEventHandler hassNewHandler = (PropertyChangedEventHandler) Delegate.Remove (newHandler, value);
+                    currentHandler = previousHandler;
+                    PropertyChangedEventHandler updatedHandler = (PropertyChangedEventHandler) Delegate.Remove (currentHandler, value);
                     previousHandler =
-                        System.Threading.Interlocked.CompareExchange ( ref m_propertyChanged, hassNewHandler, newHandler );
-                } while (previousHandler != newHandler);
+                        System.Threading.Interlocked.CompareExchange ( ref m_propertyChanged, updatedHandler, currentHandler );
+                } while (previousHandler != currentHandler);
             }
         }
         public string url {
