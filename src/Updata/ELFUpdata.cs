@@ -95,15 +95,15 @@ namespace Updata
             DirectoryInfo parent = Directory.GetParent(nowdir);
             string[] files = Directory.GetFiles(nowdir);
             int copied = 0;
-            foreach (string njc_file_name in files)
+            foreach (string source_file in files)
             {
-                string file_name = Path.GetFileName(njc_file_name);
+                string file_name = Path.GetFileName(source_file);
                 string local_save_path = parent + "\\" + file_name;
                 for (int i = 0; i < 30; i++)
                 {
                     try
                     {
-                        File.Copy(njc_file_name, local_save_path, true);
+                        File.Copy(source_file, local_save_path, true);
                     }
                     catch (Exception)
                     {
@@ -144,9 +144,9 @@ namespace Updata
                 }
             }
             string[] files = Directory.GetFiles(app_base);
-            foreach (string njc_file_name in files)
+            foreach (string source_file in files)
             {
-                string file_name = Path.GetFileName(njc_file_name);
+                string file_name = Path.GetFileName(source_file);
                 if (file_name.ToLower() == "RalnoRio_Update.zip".ToLower())
                 {
                     file_name = "RalnoRio.exe";
@@ -169,7 +169,7 @@ namespace Updata
                 {
                     try
                     {
-                        File.Copy(njc_file_name, local_save_path, true);
+                        File.Copy(source_file, local_save_path, true);
                     }
                     catch (Exception)
                     {
@@ -188,10 +188,10 @@ namespace Updata
         {
             ProcessStartInfo info = new ProcessStartInfo();
             string mainexe = string.IsNullOrEmpty(ELFUpdata.m_main_exe) ? "RalnoRio.exe" : ELFUpdata.m_main_exe;
-            string air_file = Directory.GetCurrentDirectory() + "\\" + "RalnoRio_update";
+            string update_dir = Directory.GetCurrentDirectory() + "\\" + "RalnoRio_update";
             info.Arguments = "EndUpdate " + mainexe;
-            info.FileName = air_file + "\\" + mainexe;
-            info.WorkingDirectory = air_file;
+            info.FileName = update_dir + "\\" + mainexe;
+            info.WorkingDirectory = update_dir;
             info.UseShellExecute = false;
             Process.Start(info);
             Environment.Exit(0);
@@ -226,8 +226,8 @@ namespace Updata
         }
         public static void DeleteUpdataCache()
         {
-            string air_file = Directory.GetCurrentDirectory() + "\\" + "RalnoRio_update";
-            if (Directory.Exists(air_file)) Directory.Delete(air_file, true);
+            string update_dir = Directory.GetCurrentDirectory() + "\\" + "RalnoRio_update";
+            if (Directory.Exists(update_dir)) Directory.Delete(update_dir, true);
         }
         /// <summary>
         /// 创建Update临时目录
@@ -235,10 +235,10 @@ namespace Updata
         /// <returns></returns>
         public static string CreateUpdataCachePath()
         {
-            string air_file = Directory.GetCurrentDirectory() + "\\" + "RalnoRio_update";
-            if (Directory.Exists(air_file)) Directory.Delete(air_file, true);
-            if (!Directory.Exists(air_file)) Directory.CreateDirectory(air_file);
-            return air_file;
+            string update_dir = Directory.GetCurrentDirectory() + "\\" + "RalnoRio_update";
+            if (Directory.Exists(update_dir)) Directory.Delete(update_dir, true);
+            if (!Directory.Exists(update_dir)) Directory.CreateDirectory(update_dir);
+            return update_dir;
         }
         /// <summary>
         /// 获取下载文件本地保存路径
