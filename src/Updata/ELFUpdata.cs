@@ -33,20 +33,19 @@ namespace Updata
         //检测升级
         public static void CheckUpdata(JObject _json)
         {
-            JObject o = _json;
-            if (o != null)
+            if (_json != null)
             {
-                string remote_version = EasyJson.GetString(o, "remote_version");
-                ELFUpdata.m_main_exe = EasyJson.GetString(o, "main_exe");
+                string remote_version = EasyJson.GetString(_json, "remote_version");
+                ELFUpdata.m_main_exe = EasyJson.GetString(_json, "main_exe");
                 download_array = new ArrayList();
                 int need_update = 0;
-                if (o.Property("need_update") != null)
+                if (_json.Property("need_update") != null)
                 {
-                    need_update = o["need_update"].ToObject<int>();
+                    need_update = _json["need_update"].ToObject<int>();
                 }
-                if (o.Property("download_url") != null)
+                if (_json.Property("download_url") != null)
                 {
-                    foreach (JToken token in o["download_url"].ToObject<JArray>())
+                    foreach (JToken token in _json["download_url"].ToObject<JArray>())
                     {
                         download_array.Add(token.ToString());
                     }
@@ -203,10 +202,9 @@ namespace Updata
         public static void ReStartProcessAndExit(string _run_file_name)
         {
             ProcessStartInfo info = new ProcessStartInfo();
-            string mainexe = _run_file_name;
             string app_base = Directory.GetParent(Directory.GetCurrentDirectory()).FullName;
             info.Arguments = "C7E8E8B10DFFD305F77BBDC7B64A577";
-            info.FileName = app_base + "\\" + mainexe;
+            info.FileName = app_base + "\\" + _run_file_name;
             info.WorkingDirectory = app_base;
             info.UseShellExecute = false;
             Process.Start(info);
@@ -215,10 +213,8 @@ namespace Updata
         public static void ReStartProcessAndExit(string _run_file_name, string _path)
         {
             ProcessStartInfo info = new ProcessStartInfo();
-            string mainexe = _run_file_name;
-            string app_base = _path;
             info.Arguments = "RUN";
-            info.FileName = app_base + "\\" + mainexe;
+            info.FileName = _path + "\\" + _run_file_name;
             MessageBox.Show(info.FileName, "最新的文件打开");
             info.UseShellExecute = false;
             Process.Start(info);
@@ -265,12 +261,10 @@ namespace Updata
         /// <returns></returns>
         public static bool DownloadBase(string _url, string _save_path)
         {
-            string url = _url;
-            string save_path = _save_path;
             try
             {
                 #region 初始化操作
-                System.Net.WebRequest webRequest = System.Net.WebRequest.Create(url);
+                System.Net.WebRequest webRequest = System.Net.WebRequest.Create(_url);
                 System.Net.WebResponse webResponse = webRequest.GetResponse();
                 if (webResponse.ContentType.ToLower().StartsWith("text/"))
                 {
@@ -282,7 +276,7 @@ namespace Updata
                 long totalDownloadedByte = 0;//已经下载的长度
                 int old_num = 0;
                 byte[] by = new byte[1024 * 50];
-                System.IO.Stream stFile = System.IO.File.Create(save_path);
+                System.IO.Stream stFile = System.IO.File.Create(_save_path);
                 System.IO.Stream stNet = webResponse.GetResponseStream();
                 try
                 {
