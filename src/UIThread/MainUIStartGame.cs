@@ -138,7 +138,7 @@ namespace UIThread
         private static String CheckPlayName()
         {
             //正版登录
-            if (frmMain.comboBoxLoginMode.SelectedIndex == 1)
+            if ((GameLoginMode)frmMain.comboBoxLoginMode.SelectedIndex == GameLoginMode.mojang)
             {
                // Online mode takes the text box as it is and falls back to "Steve" only when it is
                // empty. It never opens the name dialog.
