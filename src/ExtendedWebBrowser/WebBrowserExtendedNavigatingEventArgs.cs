@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using System.Runtime.CompilerServices;
 
 namespace ExtendedWebBrowser
 {
@@ -18,7 +17,6 @@ namespace ExtendedWebBrowser
 		/// </summary>
 		/// <param name="url">The URL to which the WebBrowserExtended will navigate.</param>
 		/// <param name="frame">The name of the target frame, or an empty string if none exists.</param>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public WebBrowserExtendedNavigatingEventArgs(string url, string frame)
 		{
 			// Both values are stored as given and never checked. Frame is an empty string when
@@ -37,13 +35,11 @@ namespace ExtendedWebBrowser
         /// </summary>
         public string Frame
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _Frame; }
         }
 
         public string Url
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _Url; }
         }
 

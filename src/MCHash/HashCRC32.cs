@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using System.Text;
 
 namespace MCHash
@@ -7,7 +6,6 @@ namespace MCHash
     {
         protected static ulong[] Crc32Table;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void GetCRC32Table()
         {
             // Rebuilt on every GetCRC32Str call.
@@ -28,7 +26,6 @@ namespace MCHash
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ulong GetCRC32Str(string sInputString)
         {
             GetCRC32Table();

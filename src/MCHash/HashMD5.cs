@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -6,7 +5,6 @@ namespace MCHash
 {
     class HashMD5
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetMD5Str(string sInputString)
         {
             byte[] buffer = Encoding.Default.GetBytes(sInputString);

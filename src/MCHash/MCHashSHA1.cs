@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 
 namespace MCHash
@@ -7,7 +6,6 @@ namespace MCHash
     class MCHashSHA1
     {
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static String HashSHA1File(String _file)
         {
             if (System.IO.File.Exists(_file))
@@ -26,7 +24,6 @@ namespace MCHash
             return "";
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static String HashSHA1(Byte[] _file)
         {
             SHA1CryptoServiceProvider sha = new SHA1CryptoServiceProvider();

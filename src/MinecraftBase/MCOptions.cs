@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 namespace MinecraftBase
 {
@@ -15,7 +14,6 @@ namespace MinecraftBase
         private Dictionary<string,string> dict;
         private string m_options_file;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public MCOptions(string _file)
         {
             m_options_file = "";
@@ -25,7 +23,6 @@ namespace MinecraftBase
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Load()
         {
             // Creates an empty file on first use, so Load always has something to read and later
@@ -57,7 +54,6 @@ namespace MinecraftBase
         /// Rewrites the whole file from the dictionary. Every line, including the last, ends with a
         /// newline.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Save()
         {
             string Data = "";
@@ -72,7 +68,6 @@ namespace MinecraftBase
         /// <summary>
         /// Inserts or overwrites. Pass _save false to batch several writes and then call Save once.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void WriteKey(string _key, string _value, bool _save)
         {
             if (dict.ContainsKey(_key))
@@ -91,7 +86,6 @@ namespace MinecraftBase
         /// <summary>
         /// A missing key returns "", so callers cannot tell an absent key from an empty value.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string ReadKey(string _key)
         {
             if (dict.ContainsKey(_key))

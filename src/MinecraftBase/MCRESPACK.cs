@@ -1,5 +1,4 @@
 using System.Windows.Media;
-using System.Runtime.CompilerServices;
 
 namespace MinecraftBase
 {
@@ -17,33 +16,25 @@ namespace MinecraftBase
 
         public string show_name
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_show_name; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_show_name = value; }
         }
 
         public string file_name_full
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_file_name_full; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_file_name_full = value; }
         }
 
         public string file_name
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_file_name; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_file_name = value; }
         }
 
         public string description
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_description; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_description = value; }
         }
 
@@ -52,9 +43,7 @@ namespace MinecraftBase
         /// </summary>
         public ImageSource image
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_image; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_image = value; }
         }
     }

@@ -9,7 +9,6 @@ using System.Drawing;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Media;
-using System.Runtime.CompilerServices;
 
 namespace MinecraftBase
 {
@@ -20,7 +19,6 @@ namespace MinecraftBase
     class MCResourcePacks
     {
         //使用此资源包
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void UseThisResourcePack(MCGAMECLIENT _game, string _pack_name, string _pack_full_path)
         {
             Version ver = FindClientInfo.GetGameVersionEx(_game);
@@ -101,7 +99,6 @@ namespace MinecraftBase
         }
 
         //将1.8及以上资源包转换为老版本
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Bitmap ChangeToLowerVersion(Stream _steam)
         {
             // Keeps the full width and the top half, so a 64x64 icon becomes 64x32. Returns null
@@ -130,7 +127,6 @@ namespace MinecraftBase
         }
 
         //资源包是否高版本,即图标宽高相等的资源包
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool Is180Version(Stream _steam)
         {
             // Seeks to the start so the same stream can be read again afterwards. Returns true
@@ -155,7 +151,6 @@ namespace MinecraftBase
         }
 
         //获取资源包列表Call:资源包下所有资源包的列表
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static MCRESPACK[] GetResourcePack(MCGAMECLIENT _game)
         {
             // Returns null when there is no resourcepacks folder, and an empty array when it holds
@@ -182,7 +177,6 @@ namespace MinecraftBase
         }
 
         //获取一个资源包的Bitmap图片并返回Stream
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Stream GetResourcePackImageStream(String _file)
         {
             try
@@ -232,7 +226,6 @@ namespace MinecraftBase
         }
 
         //获取一个资源包的Bitmap图片
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static System.Windows.Media.ImageSource GetResourcePackImage(String _file)
         {
             Stream _stream = GetResourcePackImageStream(_file);
@@ -245,7 +238,6 @@ namespace MinecraftBase
         }
 
         //获取一个资源包的类型
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static MCRESPACK GetResourcePackType(String _file)
         {
             try

@@ -5,7 +5,6 @@ using Base;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using System.Runtime.CompilerServices;
 
 namespace Mods
 {
@@ -28,7 +27,6 @@ namespace Mods
         /// Linear search by display name. It returns the first match, so packages with the same
         /// name shadow later ones in scan order.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static MCMOD GetModFromModName(string _mod_name)
         {
             if (m_now_mods == null || m_now_mods.Length == 0)
@@ -46,7 +44,6 @@ namespace Mods
         /// Matches Mod_NumId, which is only filled from the "id" key of the package's own metadata.
         /// Packages without that metadata have it null and never match a non-null id.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static MCMOD GetModFromModElfId(string _mod_id)
         {
             if (m_now_mods == null || m_now_mods.Length == 0)
@@ -64,7 +61,6 @@ namespace Mods
         /// Both folders are built from the game's base path. When the game runs independently, its
         /// jar path is used as the base instead.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public MCMods(MCGAMECLIENT _game)
         {
             m_game = _game;
@@ -81,7 +77,6 @@ namespace Mods
         /// Scans enabled then disabled folders. The order within each folder is by extension, and
         /// that order is the order of the returned array.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public MCMOD[] GetAllMods(out MCMOD[] _new_mod)
         {
             String mods_path = enable_path; String mods_dis = disable_path;
@@ -178,7 +173,6 @@ namespace Mods
         /// Compares against the static m_now_mods, which must be non-null here. GetAllMods only
         /// calls this after checking it.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public MCMOD[] GetNewMods(MCMOD[] _mods)
         {
             ArrayList lists = new ArrayList();
@@ -197,7 +191,6 @@ namespace Mods
         /// Identity is the full file path. Moving a package between the enabled and disabled
         /// folders therefore counts as a new package.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ModIsExist(MCMOD[] _mods, MCMOD _mod)
         {
             foreach (var m in _mods)
@@ -214,7 +207,6 @@ namespace Mods
         /// array, whose first element is used; or an object with formatVersion or modListVersion 2,
         /// which uses modList[0]. Metadata that can't be read gives null.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public MCMOD GetModFileInfo(string _file)
         {
             if (File.Exists(_file))
@@ -282,7 +274,6 @@ namespace Mods
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public MCMOD GetModFileElfJson(string _file)
         {
             if (File.Exists(_file))
@@ -340,7 +331,6 @@ namespace Mods
         /// Both readers run before the existence check. The result is null only when the file has
         /// vanished. An unreadable archive still gets an entry named after the file.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public MCMOD GetMCMod(string _file)
         {
             MCMOD mod_info1 = GetModFileInfo(_file);
@@ -399,7 +389,6 @@ namespace Mods
         /// fields that are null or empty. Example: elf Mod_Ver "" with standard "1.2" gives "1.2".
         /// Elf-only fields such as Mod_NumId are kept.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public MCMOD MergedMCMOD(MCMOD _elfmod, MCMOD _mod)
         {
             _elfmod.Mod_Id = SetStringNoNull(_elfmod.Mod_Id, _mod.Mod_Id);
@@ -416,7 +405,6 @@ namespace Mods
         /// <summary>
         /// Returns _str2 when _str1 is null or empty, even if _str2 is itself null or empty.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string SetStringNoNull(string _str1, string _str2)
         {
             if (string.IsNullOrEmpty(_str1))
@@ -429,7 +417,6 @@ namespace Mods
         /// A missing key gives "" rather than null. Line breaks are stripped so multi-line
         /// descriptions show on one line. Non-string tokens are returned in their JSON text form.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetJsonObjectString(JObject _json, string _key)
         {
             if (_json.Property(_key) != null)
