@@ -94,7 +94,7 @@ namespace RalnoRio.MinecraftBase
                 return new JAVA_DOWNLOAD_RET
                 {
                     ok = false,
-                    message = e.Message.ToString(),
+                    message = e.Message,
                 };
             }
         }
@@ -131,7 +131,7 @@ namespace RalnoRio.MinecraftBase
         /// </summary>
         public JAVA_DOWNLOAD_ITEM GetDownloadUrl(string _version, bool _x64)
         {
-            string jsonString = "";
+            string cacheFile = "";
             string downloadUrl = "";
             string showVersion = "";
             string cachePath = GetObjectCachePath();
@@ -141,13 +141,13 @@ namespace RalnoRio.MinecraftBase
                 case "1.8.0":
                     if (_x64)
                     {
-                        jsonString = cachePath + @"\java_1.8_x64.zip";
+                        cacheFile = cachePath + @"\java_1.8_x64.zip";
                         downloadUrl = javaUrl_180_64;
                         showVersion = "1.8.0 x64";
                     }
                     else
                     {
-                        jsonString = cachePath + @"\java_1.8_x86.zip";
+                        cacheFile = cachePath + @"\java_1.8_x86.zip";
                         downloadUrl = javaUrl_180_86;
                         showVersion = "1.8.0 x86";
                     }
@@ -155,13 +155,13 @@ namespace RalnoRio.MinecraftBase
                 case "1.7.0":
                     if (_x64 == true)
                     {
-                        jsonString = cachePath + @"\java_1.7_x64.zip";
+                        cacheFile = cachePath + @"\java_1.7_x64.zip";
                         downloadUrl = javaUrl_170_64;
                         showVersion = "1.7.0 x64";
                     }
                     else
                     {
-                        jsonString = cachePath + @"\java_1.7_x86.zip";
+                        cacheFile = cachePath + @"\java_1.7_x86.zip";
                         downloadUrl = javaUrl_170_86;
                         showVersion = "1.7.0 x86";
                     }
@@ -173,7 +173,7 @@ namespace RalnoRio.MinecraftBase
             return new JAVA_DOWNLOAD_ITEM
             {
                 url = downloadUrl,
-                cache_file_path = jsonString,
+                cache_file_path = cacheFile,
                 java_version = showVersion
             };
         }
