@@ -81,8 +81,8 @@ namespace RalnoRio.MinecraftBase
                 }
                 NbtTree tree = TryCreateFrom(_path + @"\level.dat", CompressionType.GZip) ?? TryCreateFrom(_path + @"\level.dat", CompressionType.GZip);
 
-                int GameType = 0;
-                long LastPlayed = 0;
+                int gameMode = 0;
+                long lastPlayed = 0;
                 string worldName = "";
 
                 // Only the "Data" compound is read. Missing keys keep their defaults: mode 0, time
@@ -95,15 +95,15 @@ namespace RalnoRio.MinecraftBase
                         {
                             if (keyValuePairData.Key == "GameType")
                             {
-                                GameType = (int)keyValuePairData.Value.ToTagInt();
+                                gameMode = keyValuePairData.Value.ToTagInt();
                             }
                             if (keyValuePairData.Key == "LastPlayed")
                             {
-                                LastPlayed = (long)keyValuePairData.Value.ToTagLong();
+                                lastPlayed = keyValuePairData.Value.ToTagLong();
                             }
                             if (keyValuePairData.Key == "LevelName")
                             {
-                                worldName = (string)keyValuePairData.Value.ToTagString();
+                                worldName = keyValuePairData.Value.ToTagString();
                             }
                         }
                     }
@@ -111,14 +111,14 @@ namespace RalnoRio.MinecraftBase
 
                 string gameType = string.Empty;
                 // 1 is creative and 0 is survival. Any other mode value leaves the label empty.
-                if (GameType == 1) { gameType = "创造模式"; }
-                else if (GameType == 0) { gameType = "生存模式"; }
+                if (gameMode == 1) { gameType = "创造模式"; }
+                else if (gameMode == 0) { gameType = "生存模式"; }
 
                 // LastPlayed is in milliseconds since the Unix epoch. The epoch is shifted by the
                 // whole hours of the standard local offset, so UTC+8 adds 8h. Daylight saving time
                 // and half-hour zones are not applied.
                 DateTime timeread = new DateTime(1970, 1, 1, 0, 0, 0).AddHours(TimeZoneInfo.Local.BaseUtcOffset.Hours);
-                DateTime dateTime = timeread.AddMilliseconds(LastPlayed);
+                DateTime dateTime = timeread.AddMilliseconds(lastPlayed);
 
                 return new MCWORLD
                 {
