@@ -24,12 +24,10 @@ namespace MCHash
             return "";
         }
 
-        public static String HashSHA1(Byte[] _file)
+        public static String HashSHA1(Byte[] _data)
         {
             SHA1CryptoServiceProvider sha = new SHA1CryptoServiceProvider();
-            Byte[] byte_data;
-            byte_data = _file;
-            return BitConverter.ToString(sha.ComputeHash(byte_data)).ToLower().Replace("-", "");
+            return BitConverter.ToString(sha.ComputeHash(_data)).ToLower().Replace("-", "");
         }
     }
 }
