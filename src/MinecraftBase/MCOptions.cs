@@ -16,7 +16,6 @@ namespace MinecraftBase
 
         public MCOptions(string _file)
         {
-            m_options_file = "";
             dict = new Dictionary<string, string>();
             m_options_file = _file;
             Load();
