@@ -42,8 +42,8 @@ namespace MinecraftBase
                                 // Names with two to four '&' keep only the part before the first
                                 // one, so "abc&x&y.zip" gives "abc.Litx". Any other name is kept
                                 // whole, e.g. "abc.zip.Litx".
-                                int reg_c = Regex.Matches(_pack_name, "&").Count;
-                                if (reg_c == 4 || reg_c == 3 || reg_c == 2)
+                                int ampersandCount = Regex.Matches(_pack_name, "&").Count;
+                                if (ampersandCount == 4 || ampersandCount == 3 || ampersandCount == 2)
                                 {
                                     res_pack_name_ex = _pack_name.Substring(0, _pack_name.IndexOf("&")) + ".Litx";
                                 }
@@ -99,12 +99,12 @@ namespace MinecraftBase
         }
 
         //将1.8及以上资源包转换为老版本
-        public static Bitmap ChangeToLowerVersion(Stream _steam)
+        public static Bitmap ChangeToLowerVersion(Stream _stream)
         {
             // Keeps the full width and the top half, so a 64x64 icon becomes 64x32. Returns null
             // when the image is already twice as wide as it is tall.
-            _steam.Seek(0, System.IO.SeekOrigin.Begin);
-            using (Bitmap bmp = new Bitmap(_steam))
+            _stream.Seek(0, System.IO.SeekOrigin.Begin);
+            using (Bitmap bmp = new Bitmap(_stream))
             {
                 if (bmp.Width == (bmp.Height * 2))
                 {
@@ -127,12 +127,12 @@ namespace MinecraftBase
         }
 
         //资源包是否高版本,即图标宽高相等的资源包
-        public static bool Is180Version(Stream _steam)
+        public static bool Is180Version(Stream _stream)
         {
             // Seeks to the start so the same stream can be read again afterwards. Returns true
             // only for a square image, and false for 2:1 or any other ratio.
-            _steam.Seek(0, System.IO.SeekOrigin.Begin);
-            using (Bitmap bmp = new Bitmap(_steam))
+            _stream.Seek(0, System.IO.SeekOrigin.Begin);
+            using (Bitmap bmp = new Bitmap(_stream))
             {
                 if (bmp.Width == bmp.Height * 2)
                 {
@@ -273,9 +273,9 @@ namespace MinecraftBase
                     writer.Close();
                 }
 
-                ImageSource _souce = new ImageSourceConverter().ConvertFrom(stream) as ImageSource;
+                ImageSource _source = new ImageSourceConverter().ConvertFrom(stream) as ImageSource;
 
-                return new MCRESPACK() { file_name_full = _file, file_name = System.IO.Path.GetFileName(_file), show_name = System.IO.Path.GetFileNameWithoutExtension(_file), image = _souce };
+                return new MCRESPACK() { file_name_full = _file, file_name = System.IO.Path.GetFileName(_file), show_name = System.IO.Path.GetFileNameWithoutExtension(_file), image = _source };
             }
             catch (Exception)
             {
