@@ -84,8 +84,8 @@ namespace Mods
 
             if (Directory.Exists(mods_path))
             {
-                string[] files = Directory.GetFiles(mods_path, "*.zip");
-                foreach (string file in files)
+                string[] zipFiles = Directory.GetFiles(mods_path, "*.zip");
+                foreach (string file in zipFiles)
                 {
                     MCMOD mod = GetMCMod(file);
                     if (mod != null)
@@ -95,8 +95,8 @@ namespace Mods
                     }
                 }
 
-                string[] files1 = Directory.GetFiles(mods_path, "*.elf");
-                foreach (string file in files1)
+                string[] elfFiles = Directory.GetFiles(mods_path, "*.elf");
+                foreach (string file in elfFiles)
                 {
                     MCMOD mod = GetMCMod(file);
                     if (mod != null)
@@ -106,8 +106,8 @@ namespace Mods
                     }
                 }
 
-                string[] files2 = Directory.GetFiles(mods_path, "*.jar");
-                foreach (string file in files2)
+                string[] jarFiles = Directory.GetFiles(mods_path, "*.jar");
+                foreach (string file in jarFiles)
                 {
                     MCMOD mod = GetMCMod(file);
                     if (mod != null)
@@ -121,8 +121,8 @@ namespace Mods
                 // enabled folder yields an empty list even if disabled packages are present.
                 if (Directory.Exists(mods_dis))
                 {
-                    string[] files3 = Directory.GetFiles(mods_dis, "*.elf");
-                    foreach (string file in files3)
+                    string[] disabledElfFiles = Directory.GetFiles(mods_dis, "*.elf");
+                    foreach (string file in disabledElfFiles)
                     {
                         MCMOD mod = GetMCMod(file);
                         if (mod != null)
@@ -132,8 +132,8 @@ namespace Mods
                         }
                     }
 
-                    string[] files4 = Directory.GetFiles(mods_dis, "*.zip");
-                    foreach (string file in files4)
+                    string[] disabledZipFiles = Directory.GetFiles(mods_dis, "*.zip");
+                    foreach (string file in disabledZipFiles)
                     {
                         MCMOD mod = GetMCMod(file);
                         if (mod != null)
@@ -143,8 +143,8 @@ namespace Mods
                         }
                     }
 
-                    string[] files5 = Directory.GetFiles(mods_dis, "*.jar");
-                    foreach (string file in files5)
+                    string[] disabledJarFiles = Directory.GetFiles(mods_dis, "*.jar");
+                    foreach (string file in disabledJarFiles)
                     {
                         MCMOD mod = GetMCMod(file);
                         if (mod != null)
@@ -333,14 +333,14 @@ namespace Mods
         /// </summary>
         public MCMOD GetMCMod(string _file)
         {
-            MCMOD mod_info1 = GetModFileInfo(_file);
+            MCMOD mod_info = GetModFileInfo(_file);
             MCMOD elf_info = GetModFileElfJson(_file);
             if (File.Exists(_file))
             {
                 // Four cases: no metadata at all, standard only, launcher only, or both merged.
                 // The path fields are set in every case so enable/disable moves can locate the
                 // file.
-                if (elf_info == null && mod_info1 == null)
+                if (elf_info == null && mod_info == null)
                 {
                     MCMOD mdata = new MCMOD
                     {
@@ -353,16 +353,16 @@ namespace Mods
                     return mdata;
                 }
                 else
-                if (elf_info == null && mod_info1 != null)
+                if (elf_info == null && mod_info != null)
                 {
-                    mod_info1.Mod_FullPath = _file;
-                    mod_info1.Mod_FileName = Path.GetFileName(_file);
-                    mod_info1.Mod_EnablePath = enable_path;
-                    mod_info1.Mod_DisablePath = disable_path;
-                    return mod_info1;
+                    mod_info.Mod_FullPath = _file;
+                    mod_info.Mod_FileName = Path.GetFileName(_file);
+                    mod_info.Mod_EnablePath = enable_path;
+                    mod_info.Mod_DisablePath = disable_path;
+                    return mod_info;
                 }
                 else
-                if (elf_info != null && mod_info1 == null)
+                if (elf_info != null && mod_info == null)
                 {
                     elf_info.Mod_FullPath = _file;
                     elf_info.Mod_FileName = Path.GetFileName(_file);
@@ -372,7 +372,7 @@ namespace Mods
                 }
                 else
                 {
-                    MCMOD mdata = MergedMCMOD(elf_info, mod_info1);
+                    MCMOD mdata = MergedMCMOD(elf_info, mod_info);
                     mdata.Mod_FullPath = _file;
                     mdata.Mod_FileName = Path.GetFileName(_file);
                     mdata.Mod_EnablePath = enable_path;
