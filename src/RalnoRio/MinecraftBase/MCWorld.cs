@@ -117,8 +117,8 @@ namespace RalnoRio.MinecraftBase
                 // LastPlayed is in milliseconds since the Unix epoch. The epoch is shifted by the
                 // whole hours of the standard local offset, so UTC+8 adds 8h. Daylight saving time
                 // and half-hour zones are not applied.
-                DateTime timeread = new DateTime(1970, 1, 1, 0, 0, 0).AddHours(TimeZoneInfo.Local.BaseUtcOffset.Hours);
-                DateTime dateTime = timeread.AddMilliseconds(lastPlayed);
+                DateTime localEpoch = new DateTime(1970, 1, 1, 0, 0, 0).AddHours(TimeZoneInfo.Local.BaseUtcOffset.Hours);
+                DateTime dateTime = localEpoch.AddMilliseconds(lastPlayed);
 
                 return new MCWORLD
                 {
