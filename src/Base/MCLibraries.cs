@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Security.Cryptography;
-using System.Runtime.CompilerServices;
 
 using Newtonsoft.Json.Linq;
 
@@ -10,7 +9,6 @@ namespace Base
 {
     class MCLibraries : MCDownloadAPI
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DownLibraries(string _url, string _save_file, string _file_path)
         {
             WebDownKai webdown = new WebDownKai();
@@ -54,7 +52,6 @@ namespace Base
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static public bool CheckLibrariesRules(JObject _item)
         {
             if (_item.Property("rules") != null)

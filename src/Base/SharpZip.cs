@@ -1,7 +1,6 @@
 using ICSharpCode.SharpZipLib.Zip;
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 
 namespace Base
 {
@@ -10,7 +9,6 @@ namespace Base
     /// </summary>
     class SharpZip
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string UnZipFile(string _zip_file, string _file)
         {
             ZipEntry _entry = null;
@@ -61,7 +59,6 @@ namespace Base
                 return "";
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static System.IO.Stream UnZipFileStream(string _zip_file, string _file)
         {
             ZipEntry _entry = null;
@@ -106,7 +103,6 @@ namespace Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void ZipFile(string _source, string _save)
         {
             // Creates the target folder first, since File.Create does not create missing
@@ -122,7 +118,6 @@ namespace Base
                 s.Close();
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Compress(string source, ZipOutputStream s)
         {
             string[] filenames = Directory.GetFileSystemEntries(source);
