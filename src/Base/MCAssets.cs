@@ -54,9 +54,9 @@ namespace Base
             string file = _object.old_full_name;
             MCDirectory.CreateDirectoryFromFileName(file);
 
-            string url_assets = URL_RESOURCES_ASSETS + _object.hash_id + "/" + _object.hash;
-            string url_libraries = URL_RESOURCES_LIBRARIES + _object.hash_id + "/" + _object.hash;
-            string url_indexes = URL_RESOURCES_INDEXES + _object.hash_id + "/" + _object.hash;
+            string url_official = URL_RESOURCES_OFFICIAL + _object.hash_id + "/" + _object.hash;
+            string url_bmcl = URL_RESOURCES_BMCL + _object.hash_id + "/" + _object.hash;
+            string url_mcbbs = URL_RESOURCES_MCBBS + _object.hash_id + "/" + _object.hash;
 
 
             string objects_cache_file = this.GetObjectCachePath() + "/" + _object.hash;
@@ -78,15 +78,15 @@ namespace Base
 
             WebDownKai webApiClient1 = new WebDownKai();
 
-            // Servers are tried in order assets, libraries, indexes; each attempt reuses the same
+            // Servers are tried in order official, BMCL, MCBBS; each attempt reuses the same
             // cache file.
-            if (this.DownloadAndCopy(url_assets, objects_cache_file, file, _object.hash))
+            if (this.DownloadAndCopy(url_official, objects_cache_file, file, _object.hash))
                 return true;
 
-            if (this.DownloadAndCopy(url_libraries, objects_cache_file, file, _object.hash))
+            if (this.DownloadAndCopy(url_bmcl, objects_cache_file, file, _object.hash))
                 return true;
 
-            if (this.DownloadAndCopy(url_indexes, objects_cache_file, file, _object.hash))
+            if (this.DownloadAndCopy(url_mcbbs, objects_cache_file, file, _object.hash))
                 return true;
 
 
@@ -111,9 +111,9 @@ namespace Base
             string path = MCDirectory.CheckAndCreateDirectory (_object.objects_path + "/" + _object.hash_id);
             string file = path + "/" + _object.hash;
 
-            string url_assets = URL_RESOURCES_ASSETS + _object.hash_id + "/" + _object.hash;
-            string url_libraries = URL_RESOURCES_LIBRARIES + _object.hash_id + "/" + _object.hash;
-            string url_indexes = URL_RESOURCES_INDEXES + _object.hash_id + "/" + _object.hash;
+            string url_official = URL_RESOURCES_OFFICIAL + _object.hash_id + "/" + _object.hash;
+            string url_bmcl = URL_RESOURCES_BMCL + _object.hash_id + "/" + _object.hash;
+            string url_mcbbs = URL_RESOURCES_MCBBS + _object.hash_id + "/" + _object.hash;
 
             string objects_cache_file = this.GetObjectCachePath() + "/" + _object.hash;
 
@@ -125,13 +125,13 @@ namespace Base
 
             WebDownKai webApiClient1 = new WebDownKai();
 
-            if (this.DownloadAndCopy(url_assets, objects_cache_file, file, _object.hash))
+            if (this.DownloadAndCopy(url_official, objects_cache_file, file, _object.hash))
                 return true;
 
-            if (this.DownloadAndCopy(url_libraries, objects_cache_file, file, _object.hash))
+            if (this.DownloadAndCopy(url_bmcl, objects_cache_file, file, _object.hash))
                 return true;
 
-            if (this.DownloadAndCopy(url_indexes, objects_cache_file, file, _object.hash))
+            if (this.DownloadAndCopy(url_mcbbs, objects_cache_file, file, _object.hash))
                 return true;
 
             return false;

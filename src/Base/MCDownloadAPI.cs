@@ -115,23 +115,23 @@ namespace Base
 
         public static readonly string[] AssetsUrllist = 
         {
-            URL_RESOURCES_ASSETS,
-            URL_RESOURCES_ASSETS_2,
-            URL_RESOURCES_INDEXES,
+            URL_RESOURCES_OFFICIAL,
+            URL_RESOURCES_BMCL,
+            URL_RESOURCES_MCBBS,
         };
 
         public static readonly string[] LibrariesUrllist = 
         {
-            URL_RESOURCES_FILE_ASSETS,
-            URL_RESOURCES_FILE_INDEXES,     
-            URL_RESOURCES_FILE_LIBRARIES,   
+            download_libraries_url_BASE,
+            download_libraries_url_bmcl,
+            download_libraries_url_mcbbs,
         };
 
         public static readonly string[] IndexesUrllist = 
         {
-            URL_INDEXES_FILE_ASSETS,
-            URL_INDEXES_FILE_INDEXES,     
-            URL_INDEXES_FILE_LIBRARIES,   
+            URL_INDEXES_FILE_OFFICIAL,
+            URL_INDEXES_FILE_BMCL,
+            URL_INDEXES_FILE_MCBBS,
         };
     }
 }

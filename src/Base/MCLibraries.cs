@@ -25,7 +25,7 @@ namespace Base
 
             string url_bmcl = MCDownloadAPI.download_libraries_url_bmcl + _url;
 
-            string url_libraries = MCDownloadAPI.download_libraries_url_libraries + _url;
+            string url_mcbbs = MCDownloadAPI.download_libraries_url_mcbbs + _url;
 
             // The target sits under a minecraft folder in the current working directory, so the
             // result depends on where the launcher was started.
@@ -42,7 +42,7 @@ namespace Base
             {
                 if (!DownloadAndMove(url_bmcl, minecraft_game_path, _save_file))
                 {
-                    if (!DownloadAndMove(url_libraries, minecraft_game_path, _save_file))
+                    if (!DownloadAndMove(url_mcbbs, minecraft_game_path, _save_file))
                     {
                         return false;
                     }

@@ -8,7 +8,7 @@ namespace Base
         public const string mineClientMod = "http://www.launcher-home.example/api/mod/client/";
         public const string versionMineClientMod = "http://www.launcher-home.example/api/mod/version/";
         public const string mineClientModFile = "http://www.launcher-home.example/api/mod/file/";
-        public const string mineClientAssetsInfo0 = MCDownloadAPI.URL_INDEXES_FILE_ASSETS;
-        public const string mineClientAssetsInfo1 = MCDownloadAPI.URL_INDEXES_FILE_INDEXES;
+        public const string mineClientAssetsInfo0 = MCDownloadAPI.URL_INDEXES_FILE_OFFICIAL;
+        public const string mineClientAssetsInfo1 = MCDownloadAPI.URL_INDEXES_FILE_BMCL;
     }
 }

@@ -110,7 +110,7 @@ namespace RalnoRio.Tests
                 string target = Path.Combine(dir, hash);
                 File.WriteAllText(target, "corrupt");
 
-                Assert.True(new MCDownloadAPI().DownloadAndCopy(MCDownloadAPI.URL_RESOURCES_LIBRARIES + "2c/" + hash, Path.Combine(dir, "cache"), target, hash));
+                Assert.True(new MCDownloadAPI().DownloadAndCopy(MCDownloadAPI.URL_RESOURCES_BMCL + "2c/" + hash, Path.Combine(dir, "cache"), target, hash));
                 Assert.Equal(hash, MCHashSHA1.HashSHA1File(target));
 
                 File.WriteAllText(target, "corrupt");
