@@ -16,7 +16,7 @@ namespace Base
     /// </summary>
     class MCDownloadClient : MCDownloadAPI
     {
-        public CNNWebClient m_down = new Base.CNNWebClient();
+        public WebClient m_down = new WebClient();
 
         /// <summary>
         /// Every constructed instance is added here and nothing shown removes it, so instances stay

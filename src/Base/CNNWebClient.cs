@@ -1,8 +1,0 @@
-using System.Net;
-
-namespace Base
-{
-    public class CNNWebClient : WebClient
-    {
-    }
-}
