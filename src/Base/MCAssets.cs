@@ -76,8 +76,6 @@ namespace Base
             }
 
 
-            WebDownKai webApiClient1 = new WebDownKai();
-
             // Servers are tried in order official, BMCL, MCBBS; each attempt reuses the same
             // cache file.
             if (this.DownloadAndCopy(url_official, objects_cache_file, file, _object.hash))
@@ -122,8 +120,6 @@ namespace Base
             string hash_file_path = this.GetObjectFromOtherGameClient(_object);
             if (!string.IsNullOrEmpty(hash_file_path))
                 File.Copy(hash_file_path, objects_cache_file , true);
-
-            WebDownKai webApiClient1 = new WebDownKai();
 
             if (this.DownloadAndCopy(url_official, objects_cache_file, file, _object.hash))
                 return true;

@@ -12,8 +12,8 @@ namespace Base
             {
                 string cache_file = _cache_file;
 
-                WebDownKai webApiClient1 = new WebDownKai();
-                webApiClient1.DownloadFile(_url, cache_file);
+                WebDownKai webdown = new WebDownKai();
+                webdown.DownloadFile(_url, cache_file);
 
                 if (!File.Exists(_file))
                 {
@@ -61,8 +61,8 @@ namespace Base
                 }
 
 
-                WebDownKai webApiClient1 = new WebDownKai();
-                webApiClient1.DownloadFile(_url, cache_file);
+                WebDownKai webdown = new WebDownKai();
+                webdown.DownloadFile(_url, cache_file);
 
                 if (MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
                 {
@@ -96,8 +96,8 @@ namespace Base
                     return true;
                 }
 
-                WebDownKai webApiClient1 = new WebDownKai();
-                webApiClient1.DownloadFile(_url, cache_file);
+                WebDownKai webdown = new WebDownKai();
+                webdown.DownloadFile(_url, cache_file);
 
                 if (MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
                 {

@@ -11,8 +11,6 @@ namespace Base
     {
         public bool DownLibraries(string _url, string _save_file, string _file_path)
         {
-            WebDownKai webdown = new WebDownKai();
-
             // The save folder must exist before any mirror is tried.
             string directory_path = Path.GetDirectoryName(_save_file);
 
