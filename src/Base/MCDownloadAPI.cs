@@ -10,10 +10,8 @@ namespace Base
         {
             try
             {
-                string cache_file = _cache_file;
-
                 WebDownKai webdown = new WebDownKai();
-                webdown.DownloadFile(_url, cache_file);
+                webdown.DownloadFile(_url, _cache_file);
 
                 if (!File.Exists(_file))
                 {
@@ -51,10 +49,8 @@ namespace Base
         {
             try
             {
-                string cache_file = _cache_file;
-
                 // check exist object cache file 
-                if (File.Exists(cache_file) && MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
+                if (File.Exists(_cache_file) && MCHash.MCHashSHA1.HashSHA1File(_cache_file) == _sha1)
                 {
                     this.MoveFileTry(_cache_file, _file);
                     return true;
@@ -62,9 +58,9 @@ namespace Base
 
 
                 WebDownKai webdown = new WebDownKai();
-                webdown.DownloadFile(_url, cache_file);
+                webdown.DownloadFile(_url, _cache_file);
 
-                if (MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
+                if (MCHash.MCHashSHA1.HashSHA1File(_cache_file) == _sha1)
                 {
                     this.MoveFileTry(_cache_file, _file);
                     return true;
@@ -86,10 +82,8 @@ namespace Base
         {
             try
             {
-                string cache_file = _cache_file;
-
                 //check exist object cache file 
-                if (File.Exists(cache_file) && MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
+                if (File.Exists(_cache_file) && MCHash.MCHashSHA1.HashSHA1File(_cache_file) == _sha1)
                 {
                     // Overwrite is on so a stale or corrupt target is replaced.
                     File.Copy(_cache_file, _file, true);
@@ -97,9 +91,9 @@ namespace Base
                 }
 
                 WebDownKai webdown = new WebDownKai();
-                webdown.DownloadFile(_url, cache_file);
+                webdown.DownloadFile(_url, _cache_file);
 
-                if (MCHash.MCHashSHA1.HashSHA1File(cache_file) == _sha1)
+                if (MCHash.MCHashSHA1.HashSHA1File(_cache_file) == _sha1)
                 {
                     File.Copy(_cache_file, _file, true);
                     return true;

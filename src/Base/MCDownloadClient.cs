@@ -79,20 +79,19 @@ namespace Base
         {
             try
             {
-                JObject jobj = _json;
                 string path = GetObjectCachePath();
                 MainUIDownload.AddDownloadItem(new MAIN_DOWNLOAD_ITEM()
                 {
                     type = DownloadType.GameClient,
-                    showName = jobj[MCAPI._JSON_KEY_APTITUDE].ToString(),
-                    url = jobj[MCAPI._JSON_KEY_URL].ToString(),
-                    cachePath = path + "\\" + System.IO.Path.GetFileName(jobj[MCAPI._JSON_KEY_URL].ToString()),
-                    id = jobj[MCAPI._JSON_KEY_ID].ToObject<int>(),
+                    showName = _json[MCAPI._JSON_KEY_APTITUDE].ToString(),
+                    url = _json[MCAPI._JSON_KEY_URL].ToString(),
+                    cachePath = path + "\\" + System.IO.Path.GetFileName(_json[MCAPI._JSON_KEY_URL].ToString()),
+                    id = _json[MCAPI._JSON_KEY_ID].ToObject<int>(),
                 }) ;
 
                 // Runs after the client item is queued, so the resource pack item, if chosen,
                 // always follows the client in the download list.
-                AskResPackDownload(path, jobj);
+                AskResPackDownload(path, _json);
 
                 return true;
             }
@@ -266,12 +265,10 @@ namespace Base
         public bool DownloadBase(string _url, string _save_path)
         {
             // 读取服务器返回信息
-            string url = _url;
-            string save_path = _save_path;
             WebResponse response = null;
             try
             {
-                response = ((HttpWebRequest)WebRequest.Create(url)).GetResponse();
+                response = ((HttpWebRequest)WebRequest.Create(_url)).GetResponse();
                 // A text content type is taken as an error page rather than a file, and reports
                 // failure without creating the file.
                 if (!response.ContentType.ToLower().StartsWith("text/")) // 简易辨认是否为文件
@@ -282,7 +279,7 @@ namespace Base
                     // 客户端开始接收数据
                     byte[] read_buffer = new byte[51200];
 
-                    Stream SaveFileStream = File.Create(save_path);
+                    Stream SaveFileStream = File.Create(_save_path);
                     Stream ResponseStream = response.GetResponseStream();
                     try
                     {

@@ -391,12 +391,9 @@ namespace Base
         /// <returns></returns>
         public bool DownloadBase(string _url, string _save_path)
         {
-            string downUrl = _url;
-            string downPath = _save_path;
-
             try
             {
-                WebResponse webRespon = WebRequest.Create(downUrl).GetResponse();
+                WebResponse webRespon = WebRequest.Create(_url).GetResponse();
                 #region 如果目标网站不存在（主要用于批量下载），跳过下一个下载
 
                 if (!webRespon.ContentType.ToLower().StartsWith("text/"))
@@ -410,7 +407,7 @@ namespace Base
 
                     byte[] buffer = new byte[1024 * 50];
 
-                    Stream outStream = File.Create(downPath);
+                    Stream outStream = File.Create(_save_path);
                     Stream inStream = webRespon.GetResponseStream();
 
                     try

@@ -207,20 +207,18 @@ namespace Base
         {
             try
             {
-                string file = _zip_file;
-                string dir = _path;
-                if (!Directory.Exists(dir))
+                if (!Directory.Exists(_path))
                 {
-                    Directory.CreateDirectory(dir);
+                    Directory.CreateDirectory(_path);
                 }
 
-                using (ZipFile zip = new ZipFile(file, Encoding.UTF8))
+                using (ZipFile zip = new ZipFile(_zip_file, Encoding.UTF8))
                 {
                     foreach (ZipEntry item in zip)
                     {
-                        if (IsInsideFolder(dir, item.FileName))
+                        if (IsInsideFolder(_path, item.FileName))
                         {
-                            item.Extract(dir, ExtractExistingFileAction.OverwriteSilently);
+                            item.Extract(_path, ExtractExistingFileAction.OverwriteSilently);
                         }
                     }
                 }
@@ -237,20 +235,18 @@ namespace Base
         {
             try
             {
-                string file = _zip_file;
-                string dir = _path;
-                if (!Directory.Exists(dir))
+                if (!Directory.Exists(_path))
                 {
-                    Directory.CreateDirectory(dir);
+                    Directory.CreateDirectory(_path);
                 }
 
-                using (ZipFile zip = new ZipFile(file, _cod))
+                using (ZipFile zip = new ZipFile(_zip_file, _cod))
                 {
                     foreach (ZipEntry item in zip)
                     {
-                        if (IsInsideFolder(dir, item.FileName))
+                        if (IsInsideFolder(_path, item.FileName))
                         {
-                            item.Extract(dir, ExtractExistingFileAction.OverwriteSilently);
+                            item.Extract(_path, ExtractExistingFileAction.OverwriteSilently);
                         }
                     }
                 }
