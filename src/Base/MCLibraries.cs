@@ -57,8 +57,8 @@ namespace Base
                 if (_item["rules"].Type == JTokenType.Array)
                 {
                     // Allowed by default; an allow rule for another system turns this off.
-                    bool mret = true;
-                    bool fret = false;
+                    bool allowed = true;
+                    bool disallowed = false;
 
                     // Rules are applied in order and a later rule of the same kind overwrites an
                     // earlier one, so only the last allow and the last disallow count. Entries
@@ -67,42 +67,42 @@ namespace Base
                     {
                         if (value.Property("action") != null)
                         {
-                            string sact = value["action"].ToString();
+                            string action = value["action"].ToString();
 
-                            if (sact == "allow")
+                            if (action == "allow")
                             {
                                 if (value.Property("os") != null)
                                 {
                                     if (value["os"]["name"].ToString() == "windows")
                                     {
-                                        mret = true;
+                                        allowed = true;
                                     }
                                     else
                                     {
-                                        mret = false;
+                                        allowed = false;
                                     }
                                 }
                                 else
                                 {
-                                    mret = true;
+                                    allowed = true;
                                 }
                             }
-                            else if (sact == "disallow")
+                            else if (action == "disallow")
                             {
                                 if (value.Property("os") != null)
                                 {
                                     if (value["os"]["name"].ToString() == "windows")
                                     {
-                                        fret = true;
+                                        disallowed = true;
                                     }
                                     else
                                     {
-                                        fret = false;
+                                        disallowed = false;
                                     }
                                 }
                                 else
                                 {
-                                    fret = true;
+                                    disallowed = true;
                                 }
                             }
                         }
@@ -111,7 +111,7 @@ namespace Base
                     // The library applies only when the last allow matched Windows or had no os
                     // and the last disallow did not. An empty rules array keeps both defaults and
                     // returns true.
-                    if (mret && !fret)
+                    if (allowed && !disallowed)
                     {
                         return true;
                     }
