@@ -93,8 +93,8 @@ namespace Base
                 if (allObjectMCOBJECT_LIST.Count > 0)
                 {
                     //检查下载文件
-                    MCAssets ass = new MCAssets(_game);
-                    ass.CheckAndDownloadMCObject(allObjectMCOBJECT_LIST);
+                    MCAssets assets = new MCAssets(_game);
+                    assets.CheckAndDownloadMCObject(allObjectMCOBJECT_LIST);
                 }
 
                 return true;
@@ -199,8 +199,8 @@ namespace Base
                 if (allObjectMCOBJECT_LIST.Count > 0)
                 {
                     //检查下载文件
-                    MCAssets ass = new MCAssets(_game);
-                    ass.CheckAndDownloadMCObject(allObjectMCOBJECT_LIST);
+                    MCAssets assets = new MCAssets(_game);
+                    assets.CheckAndDownloadMCObject(allObjectMCOBJECT_LIST);
                 }
 
                 return true;
