@@ -21,12 +21,12 @@ namespace Base
                     {
                         // Only the file-name part of the entry is compared, so the first entry
                         // with that name in any folder of the archive wins.
-                        string _file_path = Path.GetFileName(_entry.Name);
+                        string _file_name = Path.GetFileName(_entry.Name);
 
                         System.IO.Stream _stream_out = new MemoryStream();
                         int _size = 2048;
                         byte[] data = new byte[2048];
-                        if (_file_path == _file)
+                        if (_file_name == _file)
                         {
                             while (true)
                             {
@@ -69,14 +69,14 @@ namespace Base
 
                     while ((_entry = _zip_stream.GetNextEntry()) != null)
                     {
-                        string _file_path = Path.GetFileName(_entry.Name);
+                        string _file_name = Path.GetFileName(_entry.Name);
 
                         System.IO.Stream _stream_out = new MemoryStream();
                         int _size = 2048;
                         byte[] data = new byte[2048];
                         // Matches either the bare file name or the full entry path inside the
                         // archive.
-                        if (_file_path == _file || _file==_entry.Name)
+                        if (_file_name == _file || _file==_entry.Name)
                         {
                             while (true)
                             {
