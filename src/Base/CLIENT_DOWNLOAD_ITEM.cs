@@ -11,8 +11,5 @@ namespace Base
             get { return this.m_id; }
             set { this.m_id = value; }
         }
-        public CLIENT_DOWNLOAD_ITEM()
-        {
-        }
     }
 }

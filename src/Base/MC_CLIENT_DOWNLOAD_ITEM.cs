@@ -17,8 +17,5 @@ namespace Base
             get { return this.m_cache_file_path; }
             set { this.m_cache_file_path = value; }
         }
-        public MC_CLIENT_DOWNLOAD_ITEM()
-        {
-        }
     }
 }
