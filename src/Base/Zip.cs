@@ -271,8 +271,6 @@ namespace Base
                 using (ZipFile zip = ZipFile.Read(_zip_file))
                 {
                     int _count = 0;
-                    ZipEntry x = zip[_path];
-
                     foreach (ZipEntry item in zip)
                     {
                         if (item.FileName.IndexOf(_path) == 0)
