@@ -1,7 +1,6 @@
 namespace Base {
     public class BaseWindow : System.Windows.Window {
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public BaseWindow() {
             this.InitializeStyle();
             // The template parts are looked up only on Loaded, because the named parts of the
@@ -9,7 +8,6 @@ namespace Base {
             this.Loaded += this.BaseWindow_Loaded;
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void InitializeEvent() {
             // This assumes the application resources hold a ControlTemplate named BaseWindowStyle
             // with the four named parts used here. If any part is missing, FindName returns null
@@ -32,32 +30,26 @@ namespace Base {
             };
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void InitializeStyle() {
             this.Style = ((System.Windows.Style)(System.Windows.Application.Current.Resources["window"]));
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void BaseWindow_Loaded(object e, System.Windows.RoutedEventArgs o) {
             this.InitializeEvent();
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void MinButton_Click(object e, System.Windows.RoutedEventArgs o) {
             this.WindowState = System.Windows.WindowState.Minimized;
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void MaxButton_Click(object e, System.Windows.RoutedEventArgs o) {
             this.WindowState = ((this.WindowState == System.Windows.WindowState.Normal) ? System.Windows.WindowState.Maximized : System.Windows.WindowState.Normal);
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void CloseButton_Click(object e, System.Windows.RoutedEventArgs o) {
             this.Close();
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void TitleBar_MouseMove(object sender, System.Windows.Input.MouseEventArgs e) {
             // DragMove may only be called while the left button is down; otherwise it throws.
             if ((e.LeftButton == System.Windows.Input.MouseButtonState.Pressed)) {

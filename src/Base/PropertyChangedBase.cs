@@ -9,7 +9,6 @@ namespace Base {
         /// Notifies subscribers of the property change.
         /// </summary>
         /// <param name="propertyName">Name of the property used to notify listeners.</param>
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void NotifyPropertyChanged(string propertyName) {
             // The handler is null when nothing is subscribed, so raising the event without this
             // check would throw.
@@ -18,7 +17,6 @@ namespace Base {
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public PropertyChangedBase() {
         }
     }

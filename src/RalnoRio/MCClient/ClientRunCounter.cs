@@ -5,7 +5,6 @@ namespace RalnoRio {
 
             private static string m_config = (global::Base.App.AppDataPath + "\\client-run-counter.json");
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static void AddCount(global::Base.MCGAMECLIENT _game) {
                 // Counts are keyed by the SHA-1 of the jar path string (in the system default
                 // encoding), not of the jar's contents. Moving or renaming a client therefore
@@ -26,7 +25,6 @@ namespace RalnoRio {
                 UIThread.MainUIThread.RunOnUIThread(new System.Action(() => UIThread.MainUIThread.frmMain.UpdataClientListFromSort()));
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static void Save() {
                 try {
                     // Write errors are logged and swallowed, so the count held in memory can run
@@ -39,7 +37,6 @@ namespace RalnoRio {
                 }
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static void Load() {
                 try {
                     if (System.IO.File.Exists(m_config)) {
@@ -55,7 +52,6 @@ namespace RalnoRio {
                 }
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static int GetCount(global::Base.MCGAMECLIENT _game) {
                 string hash = MCHash.MCHashSHA1.HashSHA1(System.Text.Encoding.Default.GetBytes(_game.MinecraftJarFile));
                 if (m_dic.ContainsKey(hash)) {
@@ -68,7 +64,6 @@ namespace RalnoRio {
                 }
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public ClientRunCounter() {
             }
         }

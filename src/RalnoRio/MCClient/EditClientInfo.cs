@@ -2,7 +2,6 @@ namespace RalnoRio {
     namespace MCClient {
         internal class EditClientInfo {
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static void EditClienName(global::Base.MCGAMECLIENT _game, string _new_name) {
                 // The in-memory name changes before the file is written, so a failed write leaves
                 // the UI showing a name that is not saved.
@@ -29,17 +28,14 @@ namespace RalnoRio {
                 System.IO.File.WriteAllText((_game.MinecraftJarPath + "\\RalnoRioClient.json"), json.ToString());
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static void UpdataClientResPackCount(global::Base.MCGAMECLIENT _game) {
                 _game.MinecraftResPackCount = global::Base.GetGameClientData.CheckModCount((_game.MinecraftRunPath + "\\resourcepacks"));
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static void UpdataClientModCount(global::Base.MCGAMECLIENT _game) {
                 _game.MinecraftModCount = global::Base.GetGameClientData.CheckModCount(_game.MinecraftModPath);
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public EditClientInfo() {
             }
         }

@@ -2,7 +2,6 @@ namespace RalnoRio {
     namespace MCClient {
         internal class FindClientInfo {
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static bool ElfIdExist(string _http_elf_id) {
                 System.Collections.ArrayList return_list = new System.Collections.ArrayList();
                 // Null entries in the shared client list are skipped. A client whose json file has
@@ -20,7 +19,6 @@ namespace RalnoRio {
                 return false;
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static global::Base.MCGAMECLIENT JarFileExist(string _jar) {
                 System.Collections.ArrayList return_list = new System.Collections.ArrayList();
                 for (int i = 0; (i < global::Base.SearchGame.m_mc_client_list.Count); i++) {
@@ -38,7 +36,6 @@ namespace RalnoRio {
                 return null;
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static string GetGameVersion(global::Base.MCGAMECLIENT _game) {
                 // A null client, an empty id, or an id that does not parse all give an empty
                 // string. Callers test for this with IsNullOrEmpty.
@@ -67,7 +64,6 @@ namespace RalnoRio {
                 return version_str;
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static System.Version GetGameVersionEx(global::Base.MCGAMECLIENT _game) {
                 // This does the same trimming as GetGameVersion but returns the parsed Version, or
                 // null where GetGameVersion returns "".
@@ -93,7 +89,6 @@ namespace RalnoRio {
                 return version;
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static global::Base.MCGAMECLIENT GetCurrentDirectoryVersion(string _version, string _type) {
                 try {
                     System.Collections.ArrayList return_list = new System.Collections.ArrayList();
@@ -137,7 +132,6 @@ namespace RalnoRio {
                 }
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public FindClientInfo() {
             }
         }

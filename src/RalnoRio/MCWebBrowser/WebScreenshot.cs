@@ -8,7 +8,6 @@ namespace RalnoRio {
             /*
 	BrowserSnapShot
 */
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static System.Windows.Media.ImageSource BrowserSnapShot(System.Windows.Forms.WebBrowser targetBrowser) {
                 int width = targetBrowser.Width;
                 int height = targetBrowser.Height;
@@ -37,7 +36,6 @@ namespace RalnoRio {
                 return null;
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public WebScreenshot() {
             }
         }

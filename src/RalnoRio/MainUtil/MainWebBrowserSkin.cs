@@ -5,7 +5,6 @@ namespace RalnoRio {
 
             public static string mElfSkinExeCache = (System.IO.Directory.GetCurrentDirectory() + "\\.ralnorio\\resources\\RalnoRioSkin.exe");
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static bool OpenUrl(string _url) {
                 // The action comes from the "open" key in the link's query. Only download_elfskin
                 // and open_url are handled; any other value returns false, so the caller can treat
@@ -38,7 +37,6 @@ namespace RalnoRio {
                 return false;
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public MainWebBrowserSkin() {
             }
         }

@@ -3,7 +3,6 @@ namespace RalnoRio {
         internal class MCShadowSetup {
             public static readonly System.Collections.Generic.Dictionary<string, string> idMods;
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static MCShadowSetup.ShadowSetupResult Setup(global::Base.MCGAMECLIENT _game) {
                 // Versions are looked up as the trimmed string, so "1.8.9" does not match the
                 // "1.8" key and gives VersionError.
@@ -31,7 +30,6 @@ namespace RalnoRio {
                 return MCShadowSetup.ShadowSetupResult.OK;
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public static UIThread.MAIN_DOWNLOAD_ITEM AddShadowPackCenter(global::Base.MCGAMECLIENT _game) {
                 UIThread.MAIN_DOWNLOAD_ITEM down_item = new UIThread.MAIN_DOWNLOAD_ITEM() {
                     type = UIThread.DownloadType.ShadowPack,
@@ -44,7 +42,6 @@ namespace RalnoRio {
                 return down_item;
             }
 
-            [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             static MCShadowSetup() {
                 // This maps a game version string, as returned by GetGameVersion, to the mod id
                 // passed to the download center.

@@ -10,7 +10,6 @@ namespace RalnoRio.Win
     public class CallFromJScript
     {
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void PageLoaded()
         {
             foreach (MCGAMECLIENT client in SearchGame.m_mc_client_list)

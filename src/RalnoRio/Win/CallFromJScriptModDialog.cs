@@ -12,7 +12,6 @@ namespace RalnoRio.Win
     public class CallFromJScriptModDialog
     {
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void PageLoaded()
         {
             foreach (MCMOD mod in MCMods.m_now_mods)

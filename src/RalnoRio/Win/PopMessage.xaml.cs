@@ -31,7 +31,6 @@ namespace RalnoRio.Win
             ModMulit,
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void Load(string _text, int sleep_time = 8)
         {
             UIThread.MainUIThread.RunOnUIThread(() =>
@@ -41,7 +40,6 @@ namespace RalnoRio.Win
             });
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public PopMessage(int _time, string _text)
         {
             // The timer starts in the constructor, so the countdown begins before the window is
@@ -62,7 +60,6 @@ namespace RalnoRio.Win
             this.Closed += (s, e) => m_timer.Stop();
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void timer_Tick(object sender, EventArgs e)
         {
             Text_Time.Text = m_count_time.ToString();//只显示整数部分
@@ -79,7 +76,6 @@ namespace RalnoRio.Win
 
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void PopWindow_Loaded(object sender, RoutedEventArgs e)
         {
             // With empty text the window keeps its default size and position.
@@ -105,20 +101,17 @@ namespace RalnoRio.Win
 
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void PopWindow_MouseDown(object sender, MouseButtonEventArgs e)
         {
 
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void PopWindow_MouseEnter(object sender, MouseEventArgs e)
         {
             Text_Time.Text = "";
             m_timer.Stop();
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void PopWindow_MouseLeave(object sender, MouseEventArgs e)
         {
             // Leaving always restarts a full 8-second countdown, whatever time was passed to Load.

@@ -37,7 +37,6 @@ namespace RalnoRio.Win
         /// </summary>
         private MCGAMECLIENT m_game = null;// 对话框浏览器模组下载时候需要
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void Load(DialogMode _mode, string _url, MCGAMECLIENT _game)
         {
             if (thisFrm == null)
@@ -51,7 +50,6 @@ namespace RalnoRio.Win
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public WinDialogIEBrowser(DialogMode _mode, string _url, MCGAMECLIENT _game)
         {
 
@@ -65,7 +63,6 @@ namespace RalnoRio.Win
             ChangeTitle(_mode);
 
         }
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void Load(DialogMode _mode, string _url)
         {
             if (thisFrm == null)
@@ -78,7 +75,6 @@ namespace RalnoRio.Win
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public WinDialogIEBrowser(DialogMode _mode, string _url)
         {
             InitializeComponent();
@@ -91,12 +87,10 @@ namespace RalnoRio.Win
 
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         ~WinDialogIEBrowser()
         {
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ChangeTitle(DialogMode _mode)
         {
             if (_mode == DialogMode.Nomal)
@@ -117,7 +111,6 @@ namespace RalnoRio.Win
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void winDialogIEBrowser_Loaded(object sender, RoutedEventArgs e)
         {
             // 如果是模组就添加个后台JS和前台通信
@@ -136,7 +129,6 @@ namespace RalnoRio.Win
             SleepLoadIE();
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void SleepLoadIE()
         {
             Thread thread = new Thread(SleepLoadIEThread);
@@ -144,7 +136,6 @@ namespace RalnoRio.Win
             thread.Start();
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void SleepLoadIEThread()
         {
             System.Threading.Thread.Sleep(1000);
@@ -153,7 +144,6 @@ namespace RalnoRio.Win
             this.Dispatcher.Invoke(new Action(SleepLoadIEUISet));
 
         }
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void SleepLoadIEUISet()
         {
             hostWeb.Visibility = System.Windows.Visibility.Visible;
@@ -168,12 +158,10 @@ namespace RalnoRio.Win
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void winDialogIEBrowser_Unloaded(object sender, RoutedEventArgs e)
         {
             thisFrm = null;
         }
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void webBrowser_BeforeNavigate(object sender, WebBrowserExtendedNavigatingEventArgs e)
         {
             if (m_mode == DialogMode.Mod)
@@ -190,7 +178,6 @@ namespace RalnoRio.Win
             }
 
         }
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void webBrowser_BeforeNewWindow(object sender, WebBrowserExtendedNavigatingEventArgs e)
         {
             if (m_mode == DialogMode.Mod)
@@ -217,7 +204,6 @@ namespace RalnoRio.Win
                 e.Cancel = MCDownloadWeb.DownloadWeb(e.Url.ToString());
             }
         }
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void winDialogIEBrowser_Closed(object sender, EventArgs e)
         {
             // Releases the browser control when the window closes.
@@ -234,7 +220,6 @@ namespace RalnoRio.Win
                 && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
             

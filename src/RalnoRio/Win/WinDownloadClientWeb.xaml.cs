@@ -25,7 +25,6 @@ namespace RalnoRio.Win
         /// </summary>
         public static WinDownloadClientWeb thisFrm = null;
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public WinDownloadClientWeb()
         {
             thisFrm = this;
@@ -33,12 +32,10 @@ namespace RalnoRio.Win
             InitializeComponent();
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         ~WinDownloadClientWeb()
         {
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void Load()
         {
             if (thisFrm == null)
@@ -51,7 +48,6 @@ namespace RalnoRio.Win
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void WinDownloadClientWeb_Loaded(object sender, RoutedEventArgs e)
         {
             // Set before Navigate so page script can call PageLoaded once the page loads.
@@ -66,7 +62,6 @@ namespace RalnoRio.Win
             
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void SleepLoadIE()
         {
             Thread thread = new Thread(SleepLoadIEThread);
@@ -74,14 +69,12 @@ namespace RalnoRio.Win
             thread.Start();
 
         }
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void SleepLoadIEThread()
         {
             System.Threading.Thread.Sleep(1000);
 
             this.Dispatcher.Invoke(new Action(SleepLoadIEUISet));
         }
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void SleepLoadIEUISet()
         {
             hostWeb.Visibility = System.Windows.Visibility.Visible;
@@ -97,20 +90,17 @@ namespace RalnoRio.Win
             }
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void WinDownloadClientWeb_Unloaded(object sender, RoutedEventArgs e)
         {
             thisFrm = null;
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void webBrowser_BeforeNavigate(object sender, WebBrowserExtendedNavigatingEventArgs e)
         {
 
             e.Cancel = MCHttpRequest.GetUrlKey(e.Url.ToString(), "gameID") == "6" && MCDownloadWeb.DownloadWebClient(e.Url.ToString());
 
         }
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void webBrowser_BeforeNewWindow(object sender, WebBrowserExtendedNavigatingEventArgs e)
         {
 
@@ -129,7 +119,6 @@ namespace RalnoRio.Win
                 e.Cancel = true;
             }
         }
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void WinDownloadClientWeb_Closed(object sender, EventArgs e)
         {
             webBrowser.Dispose();
@@ -142,7 +131,6 @@ namespace RalnoRio.Win
                 && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void webBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
             //自动适应IE大小
@@ -166,7 +154,6 @@ namespace RalnoRio.Win
 
         }
 
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void winDownloadClientWeb_Activated(object sender, EventArgs e)
         {
 

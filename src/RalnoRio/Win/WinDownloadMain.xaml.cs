@@ -12,7 +12,6 @@ namespace RalnoRio.Win
         /// <summary>
         /// Shows a single message block and has no other behaviour.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public WinDownloadMain()
         {
             InitializeComponent();
