@@ -16,8 +16,5 @@ namespace Base {
                 PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
             }
         }
-
-        public PropertyChangedBase() {
-        }
     }
 }

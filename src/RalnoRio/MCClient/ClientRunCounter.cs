@@ -63,9 +63,6 @@ namespace RalnoRio {
                     return 0;
                 }
             }
-
-            public ClientRunCounter() {
-            }
         }
     }
 }

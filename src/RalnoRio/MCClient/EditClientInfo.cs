@@ -35,9 +35,6 @@ namespace RalnoRio {
             public static void UpdataClientModCount(global::Base.MCGAMECLIENT _game) {
                 _game.MinecraftModCount = global::Base.GetGameClientData.CheckModCount(_game.MinecraftModPath);
             }
-
-            public EditClientInfo() {
-            }
         }
     }
 }

@@ -131,9 +131,6 @@ namespace RalnoRio {
                     return null;
                 }
             }
-
-            public FindClientInfo() {
-            }
         }
     }
 }

@@ -1,9 +1,6 @@
 namespace RalnoRio {
     namespace MCWebBrowser {
         internal class WebBrowserUrl {
-
-            public WebBrowserUrl() {
-            }
         }
     }
 }

@@ -35,9 +35,6 @@ namespace RalnoRio {
                 // If capture fails the result is null, so callers have to check for it.
                 return null;
             }
-
-            public WebScreenshot() {
-            }
         }
     }
 }

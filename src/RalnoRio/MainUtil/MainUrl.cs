@@ -1,9 +1,6 @@
 namespace RalnoRio {
     namespace MainUtil {
         internal class MainUrl {
-
-            public MainUrl() {
-            }
         }
     }
 }

@@ -36,9 +36,6 @@ namespace RalnoRio {
 
                 return false;
             }
-
-            public MainWebBrowserSkin() {
-            }
         }
     }
 }
