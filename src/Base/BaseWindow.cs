@@ -12,16 +12,16 @@ namespace Base {
             // This assumes the application resources hold a ControlTemplate named BaseWindowStyle
             // with the four named parts used here. If any part is missing, FindName returns null
             // and the event hookup throws.
-            System.Windows.Controls.ControlTemplate res = ((System.Windows.Controls.ControlTemplate)(System.Windows.Application.Current.Resources["BaseWindowStyle"]));
-            System.Windows.Controls.Button min = ((System.Windows.Controls.Button)(res.FindName("btnMiniScreen", this)));
-            min.Click += this.MinButton_Click;
-            System.Windows.Controls.Button maxBtn = ((System.Windows.Controls.Button)(res.FindName("btnSwitchScreen", this)));
+            System.Windows.Controls.ControlTemplate template = ((System.Windows.Controls.ControlTemplate)(System.Windows.Application.Current.Resources["BaseWindowStyle"]));
+            System.Windows.Controls.Button minBtn = ((System.Windows.Controls.Button)(template.FindName("btnMiniScreen", this)));
+            minBtn.Click += this.MinButton_Click;
+            System.Windows.Controls.Button maxBtn = ((System.Windows.Controls.Button)(template.FindName("btnSwitchScreen", this)));
             maxBtn.Click += this.MaxButton_Click;
-            System.Windows.Controls.Button turn = ((System.Windows.Controls.Button)(res.FindName("btnCloseWindow", this)));
-            turn.Click += this.CloseButton_Click;
-            System.Windows.Controls.Border frame = ((System.Windows.Controls.Border)(res.FindName("titlebar", this)));
-            frame.MouseMove += this.TitleBar_MouseMove;
-            frame.MouseLeftButtonDown += (sender, e) => {
+            System.Windows.Controls.Button closeBtn = ((System.Windows.Controls.Button)(template.FindName("btnCloseWindow", this)));
+            closeBtn.Click += this.CloseButton_Click;
+            System.Windows.Controls.Border titleBar = ((System.Windows.Controls.Border)(template.FindName("titlebar", this)));
+            titleBar.MouseMove += this.TitleBar_MouseMove;
+            titleBar.MouseLeftButtonDown += (sender, e) => {
                 // Double-clicking the title bar goes through the maximize button's Click, so it
                 // toggles in the same way as pressing the button.
                 if ((e.ClickCount >= 2)) {
@@ -34,19 +34,19 @@ namespace Base {
             this.Style = ((System.Windows.Style)(System.Windows.Application.Current.Resources["window"]));
         }
 
-        private void BaseWindow_Loaded(object e, System.Windows.RoutedEventArgs o) {
+        private void BaseWindow_Loaded(object sender, System.Windows.RoutedEventArgs e) {
             this.InitializeEvent();
         }
 
-        private void MinButton_Click(object e, System.Windows.RoutedEventArgs o) {
+        private void MinButton_Click(object sender, System.Windows.RoutedEventArgs e) {
             this.WindowState = System.Windows.WindowState.Minimized;
         }
 
-        private void MaxButton_Click(object e, System.Windows.RoutedEventArgs o) {
+        private void MaxButton_Click(object sender, System.Windows.RoutedEventArgs e) {
             this.WindowState = ((this.WindowState == System.Windows.WindowState.Normal) ? System.Windows.WindowState.Maximized : System.Windows.WindowState.Normal);
         }
 
-        private void CloseButton_Click(object e, System.Windows.RoutedEventArgs o) {
+        private void CloseButton_Click(object sender, System.Windows.RoutedEventArgs e) {
             this.Close();
         }
 
