@@ -3,7 +3,6 @@ namespace RalnoRio {
         internal class FindClientInfo {
 
             public static bool ElfIdExist(string _http_elf_id) {
-                System.Collections.ArrayList return_list = new System.Collections.ArrayList();
                 // Null entries in the shared client list are skipped. A client whose json file has
                 // been deleted from disk is not reported as existing.
                 for (int i = 0; (i < global::Base.SearchGame.m_mc_client_list.Count); i++) {
@@ -20,7 +19,6 @@ namespace RalnoRio {
             }
 
             public static global::Base.MCGAMECLIENT JarFileExist(string _jar) {
-                System.Collections.ArrayList return_list = new System.Collections.ArrayList();
                 for (int i = 0; (i < global::Base.SearchGame.m_mc_client_list.Count); i++) {
                     if ((global::Base.SearchGame.m_mc_client_list[i] != null)) {
                         global::Base.MCGAMECLIENT mc_client = (global::Base.MCGAMECLIENT)global::Base.SearchGame.m_mc_client_list[i];
@@ -91,7 +89,6 @@ namespace RalnoRio {
 
             public static global::Base.MCGAMECLIENT GetCurrentDirectoryVersion(string _version, string _type) {
                 try {
-                    System.Collections.ArrayList return_list = new System.Collections.ArrayList();
                     for (int i = 0; (i < global::Base.SearchGame.m_mc_client_list.Count); i++) {
                         global::Base.MCGAMECLIENT mc_client = (global::Base.MCGAMECLIENT)global::Base.SearchGame.m_mc_client_list[i];
                         if (((mc_client != null)
