@@ -62,29 +62,29 @@ namespace RalnoRio.Win
         {
             if (listViewModList.ItemsSource != null)
             {
-                ArrayList m_list = new ArrayList();
-                foreach (dynamic client in listViewModList.ItemsSource)
+                ArrayList show_list = new ArrayList();
+                foreach (dynamic mod in listViewModList.ItemsSource)
                 {
                     // A mod counts as installed when either the "RalnoRioCarid" or the
                     // "RalnoRioMod" marker file for its file name exists under the run path.
-                    string carid = m_client.MinecraftRunPath + "RalnoRioCarid" + System.IO.Path.GetFileName(client.FileName.ToString());
-                    string modid =  m_client.MinecraftRunPath + "RalnoRioMod" + System.IO.Path.GetFileName(client.FileName.ToString());
+                    string carid = m_client.MinecraftRunPath + "RalnoRioCarid" + System.IO.Path.GetFileName(mod.FileName.ToString());
+                    string modid =  m_client.MinecraftRunPath + "RalnoRioMod" + System.IO.Path.GetFileName(mod.FileName.ToString());
                     if(System.IO.File.Exists(carid) || System.IO.File.Exists(modid))
                     {
-                        client.IsDownload = true;
-                        client.DownloadText = "";
+                        mod.IsDownload = true;
+                        mod.DownloadText = "";
                     }
                     else
                     {
-                        client.IsDownload = false;
-                        client.DownloadText = "下载";
+                        mod.IsDownload = false;
+                        mod.DownloadText = "下载";
                     }
-                    m_list.Add(client);
+                    show_list.Add(mod);
                 }
                 // Assigning a new array makes the ListView rebuild its rows, so the changed
                 // IsDownload and DownloadText values show. The XAML disables the button while
                 // IsDownload is true.
-                listViewModList.ItemsSource = m_list.ToArray();
+                listViewModList.ItemsSource = show_list.ToArray();
             }
         }
         /// <summary>
@@ -98,7 +98,7 @@ namespace RalnoRio.Win
             try
             {
                 MOD_LIST mod_list = MCDownloadMod.GetModList(m_client);
-                JObject client_list = mod_list.json;
+                JObject mod_json = mod_list.json;
                 ArrayList show_list = new ArrayList();
                 if (mod_list.type == ModListStateType.MojangVersion)
                 {
@@ -111,9 +111,9 @@ namespace RalnoRio.Win
                     }));
                     return;
                 }
-                if (EasyJson.CheckJsonKey(client_list, "list", JTokenType.Array))
+                if (EasyJson.CheckJsonKey(mod_json, "list", JTokenType.Array))
                 {
-                    JArray _data = (JArray)client_list["list"];
+                    JArray _data = (JArray)mod_json["list"];
                     mod_count = _data.Count;
 
                     foreach (JObject _row in _data)
@@ -134,19 +134,18 @@ namespace RalnoRio.Win
                                 _row["IsDownload"] = false;
                                 _row["DownloadText"] = "下载";
                             }
-                            dynamic _De_RowObject = JsonConvert.DeserializeObject<DynObject>(_row.ToString());
+                            dynamic show_item = JsonConvert.DeserializeObject<DynObject>(_row.ToString());
                             // Keeps the original JObject on the display item; the download click
                             // reads it back through Row.
-                            _De_RowObject.Row = _row;
-                            show_list.Add(_De_RowObject);
+                            show_item.Row = _row;
+                            show_list.Add(show_item);
                         }
                         catch (Exception) { }
                     }
                 }
                 this.Dispatcher.Invoke(DispatcherPriority.Normal, new MethodInvoker(() =>
                 {
-                    object[] longings = show_list.ToArray();
-                    this.listViewModList.ItemsSource = longings;
+                    this.listViewModList.ItemsSource = show_list.ToArray();
                     this.gridViewColumnModName.Header = "Mod列表(共" + Math.Max(mod_count, 0) + "个)";
                     this.gridLoadList.Visibility = Visibility.Hidden;
                     if (mod_count == 0 &&
@@ -169,8 +168,8 @@ namespace RalnoRio.Win
         {
             thisFrm = this;
 
-            Task A_Task = new Task(new Action(ThreadLoadModList));
-            A_Task.Start();
+            Task task_load = new Task(new Action(ThreadLoadModList));
+            task_load.Start();
         }
 
         private void WinDownloadClient_Unloaded(object sender, RoutedEventArgs e)
@@ -290,8 +289,8 @@ namespace RalnoRio.Win
             }
             // A fresh source per click, because a cancelled source cannot be reused.
             m_cancel_token_source = new System.Threading.CancellationTokenSource();
-            Task A_Task = new Task(new Action<object>(ThreadDownloadMod), _row, m_cancel_token_source.Token, TaskCreationOptions.AttachedToParent | TaskCreationOptions.PreferFairness | TaskCreationOptions.LongRunning);
-            A_Task.Start();
+            Task task_download = new Task(new Action<object>(ThreadDownloadMod), _row, m_cancel_token_source.Token, TaskCreationOptions.AttachedToParent | TaskCreationOptions.PreferFairness | TaskCreationOptions.LongRunning);
+            task_download.Start();
         }
 
         private void listViewClientList_SelectionChanged(object sender, SelectionChangedEventArgs e)
