@@ -128,8 +128,7 @@ namespace RalnoRio.Win
                 this.Dispatcher.Invoke(DispatcherPriority.Normal, new System.Windows.Forms.MethodInvoker(
                     delegate
                     {
-                        object[] t = m_show_list.ToArray();
-                        listViewClientList.ItemsSource = t;
+                        listViewClientList.ItemsSource = m_show_list.ToArray();
                         gridLoadList.Visibility = Visibility.Hidden;
                     }
                     ));
@@ -152,8 +151,8 @@ namespace RalnoRio.Win
             // Must be set before the task starts, because ThreadLoadClientList reaches the window
             // through thisFrm.
             thisFrm = this;
-            Task task_check = new Task(new Action(ThreadLoadClientList));
-            task_check.Start();
+            Task task_load = new Task(new Action(ThreadLoadClientList));
+            task_load.Start();
         }
         private void WinDownloadClient_Unloaded(object sender, RoutedEventArgs e)
         {
@@ -319,8 +318,8 @@ namespace RalnoRio.Win
             // cancellation.
             m_cancel_token_source = new CancellationTokenSource();
             ///启动线程下载更新任务
-            Task task_check = new Task(new Action<object>(ThreadDownloadClient), b.DataContext, m_cancel_token_source.Token, TaskCreationOptions.PreferFairness | TaskCreationOptions.LongRunning | TaskCreationOptions.AttachedToParent);
-            task_check.Start();
+            Task task_download = new Task(new Action<object>(ThreadDownloadClient), b.DataContext, m_cancel_token_source.Token, TaskCreationOptions.PreferFairness | TaskCreationOptions.LongRunning | TaskCreationOptions.AttachedToParent);
+            task_download.Start();
 
         }
 

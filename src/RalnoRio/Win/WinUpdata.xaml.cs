@@ -110,8 +110,8 @@ namespace RalnoRio.Win
             m_cancel_token_source = new CancellationTokenSource();
             // LongRunning asks for a dedicated thread so the blocking download does not hold a
             // pool thread; the token only stops a task not yet started, not a running download.
-            Task CopyThread = new Task(ThreadDownloadUpdata, m_down_url,m_cancel_token_source.Token,TaskCreationOptions.PreferFairness | TaskCreationOptions.LongRunning | TaskCreationOptions.AttachedToParent);
-            CopyThread.Start();
+            Task task_download = new Task(ThreadDownloadUpdata, m_down_url,m_cancel_token_source.Token,TaskCreationOptions.PreferFairness | TaskCreationOptions.LongRunning | TaskCreationOptions.AttachedToParent);
+            task_download.Start();
         }
 
         /// <summary>
