@@ -52,11 +52,11 @@ namespace RalnoRio.Win
         {
             try
             {
-                MCWORLD[] pack = MCLevelData.GetMCWorldList(m_game);
+                MCWORLD[] worlds = MCLevelData.GetMCWorldList(m_game);
                 // Invoke blocks this task until the list is bound and the overlay is hidden.
                 this.Dispatcher.Invoke(DispatcherPriority.Normal, new MethodInvoker(delegate
                 {
-                    listViewWorldMap.ItemsSource = pack;
+                    listViewWorldMap.ItemsSource = worlds;
                     gridLoadList.Visibility = Visibility.Hidden;
                 }));
             }

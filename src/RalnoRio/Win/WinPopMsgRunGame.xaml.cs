@@ -78,10 +78,10 @@ namespace RalnoRio.Win
                 this.Width = textShow.ActualWidth + 20;
                 // Puts the window 10 pixels in from the bottom-right corner of the primary
                 // screen's working area.
-                int wid_main = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Right - (int)this.Width - 10;
-                int hei_main = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Bottom - (int)this.Height - 10;
-                this.Left = wid_main;
-                this.Top = hei_main;
+                int win_x = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Right - (int)this.Width - 10;
+                int win_y = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Bottom - (int)this.Height - 10;
+                this.Left = win_x;
+                this.Top = win_y;
             }
         }
 

@@ -93,14 +93,14 @@ namespace RalnoRio.Win
         {
 
             // SelectedItem is null when the selection is cleared; the saved avatar then stays.
-            IMAGE_SELECT_ITEM temp = (IMAGE_SELECT_ITEM)listBoxSelect.SelectedItem;
-            if (temp == null)
+            IMAGE_SELECT_ITEM item = (IMAGE_SELECT_ITEM)listBoxSelect.SelectedItem;
+            if (item == null)
             {
                 return;
             }
             // Each selection change is saved to config at once and the main window's head image is
             // refreshed, so closing needs no separate confirm step.
-            Base.AppConfig.m_config.headImageName = temp.name;
+            Base.AppConfig.m_config.headImageName = item.name;
             Base.AppConfig.Save();
             Base.MainWindow.thisFrm.UpdataHeadImage();
 
