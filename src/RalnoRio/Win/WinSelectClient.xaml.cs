@@ -104,11 +104,11 @@ namespace RalnoRio.Win
 				// If "result" or its "res" array is missing, m_respack_list stays the empty list.
 				if (m_respack_json.Property("result") != null && m_respack_json["result"].Type == JTokenType.Object)
 				{
-					JObject val = (JObject)m_respack_json["result"];
-					m_respack_data = val;
-					if (val.Property("res") != null && val["res"].Type == JTokenType.Array)
+					JObject result = (JObject)m_respack_json["result"];
+					m_respack_data = result;
+					if (result.Property("res") != null && result["res"].Type == JTokenType.Array)
 					{
-						m_respack_list = (JArray)val["res"];
+						m_respack_list = (JArray)result["res"];
 					}
 				}
 				UIThread.MainUIThread.RunOnUIThread(delegate
@@ -130,7 +130,7 @@ namespace RalnoRio.Win
 
 		private string GetClientSetupName(MCGAMECLIENT _game)
 		{
-			string text = "";
+			string setup_names = "";
 			// An entry with no "url" or an unusable path is skipped by the empty catch, so one bad
 			// entry does not hide the others.
 			foreach (JObject item in m_respack_list)
@@ -140,14 +140,14 @@ namespace RalnoRio.Win
 					string fileName = Path.GetFileName(item["url"].ToString());
 					if (File.Exists(_game.MinecraftRunPath + "/resourcepacks/" + fileName))
 					{
-						text = text + item["n"].ToString() + "¡¢";
+						setup_names = setup_names + item["n"].ToString() + "¡¢";
 					}
 				}
 				catch (System.Exception)
 				{
 				}
 			}
-			return text;
+			return setup_names;
 		}
 
 		private void InitClientList()
@@ -197,15 +197,15 @@ namespace RalnoRio.Win
 		private void InitPackList()
 		{
 			m_pack_list_show = new ArrayList();
-			foreach (JObject m_respack_item in m_respack_list)
+			foreach (JObject respack_item in m_respack_list)
 			{
-				dynamic value = JsonConvert.DeserializeObject<DynObject>(m_respack_item.ToString());
+				dynamic show_item = JsonConvert.DeserializeObject<DynObject>(respack_item.ToString());
 				// Each shown item is a dynamic copy of the JSON entry, so bindings and the click
 				// handlers read fields like "n" and "url" directly.
-				value.key = "t" + global::Base.EasyJson.GetString(m_respack_item, "n") + "s" + global::Base.EasyJson.GetString(m_respack_item, "m") + "o";
-				value.showname = GetClientSetup(m_respack_item);
-				global::Base.EasyJson.GetString(m_respack_item, "f");
-				m_pack_list_show.Add(value);
+				show_item.key = "t" + global::Base.EasyJson.GetString(respack_item, "n") + "s" + global::Base.EasyJson.GetString(respack_item, "m") + "o";
+				show_item.showname = GetClientSetup(respack_item);
+				global::Base.EasyJson.GetString(respack_item, "f");
+				m_pack_list_show.Add(show_item);
 			}
 			m_pack_list_obj = m_pack_list_show.ToArray();
 			listBoxResPack.ItemsSource = m_pack_list_obj;
@@ -253,7 +253,7 @@ namespace RalnoRio.Win
 		private void xButtonOKSetup_Click(object sender, RoutedEventArgs e)
 		{
 			dynamic selectedItem = listBoxResPack.SelectedItem;
-			bool value = checkBoxUseResPack.IsChecked.Value;
+			bool use_res_pack = checkBoxUseResPack.IsChecked.Value;
 			// m_select_client is only set by OK on the client page, and it is null after Load
 			// resets it.
 			if (m_select_client != null)
@@ -263,7 +263,7 @@ namespace RalnoRio.Win
 					game = m_select_client.game,
 					type = UIThread.DownloadType.Resource,
 					url = (string)selectedItem.url,
-					use = value,
+					use = use_res_pack,
 					showName = (string)(m_respack_data["downurl"].ToString() + "¡¢" + selectedItem.n)
 				};
 				UIThread.MainUIDownload.AddDownloadItem(item);
