@@ -6,7 +6,6 @@ namespace RalnoRio.Win
 {
     public partial class WinDownloadModWeb
     {
-        #region ---- ---- ---- --
         /// <summary>
         /// Holds the one open instance so Load never opens a second dialog; cleared again in
         /// Unloaded.
@@ -37,8 +36,6 @@ namespace RalnoRio.Win
                 frm.ShowDialog();
             }
         }
-        #endregion
-        #region ---- ---- ---- --
         private void WinDownloadModWeb_Loaded(object sender, RoutedEventArgs e)
         {
             // The scripting object has to be set before Navigate so the page can reach it once it
@@ -78,21 +75,16 @@ namespace RalnoRio.Win
             {
             }
         }
-        #endregion
-        #region ---- ---- ---- --
         private void WinDownloadModWeb_Unloaded(object sender, RoutedEventArgs e)
         {
             thisFrm = null;
         }
-        #endregion
-        #region ---- ---- ---- --
         private void webBrowser_BeforeNavigate(object sender, ExtendedWebBrowser.WebBrowserExtendedNavigatingEventArgs e)
         {
             // Navigation is cancelled whenever DownloadWeb reports that it has handled the URL for
             // this client.
             e.Cancel = MCDownloadWeb.DownloadWeb(e.Url.ToString(), m_client);
         }
-        #endregion
         private void webBrowser_BeforeNewWindow(object sender, ExtendedWebBrowser.WebBrowserExtendedNavigatingEventArgs e)
         {
             // Disables the host while DownloadWeb runs, so the page takes no input until it

@@ -5,7 +5,6 @@ namespace RalnoRio.Win
 {
     public partial class WinEditClientName
     {
-        #region ---- ---- ---- --
         /// <summary>
         /// The single-instance guard is cleared in Unloaded, and also in the finalizer.
         /// </summary>
@@ -31,8 +30,6 @@ namespace RalnoRio.Win
                 frm.ShowDialog();
             }
         }
-        #endregion
-        #region ---- ---- ---- --
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
             UseChangeName();
@@ -47,14 +44,10 @@ namespace RalnoRio.Win
             textBlockTop.Text = "原启动器名称 \"" + m_game.MinecraftName + "\" 已失效，运行启动器前记录的设置已重置。";
             textBlockGamePath.Text = "客户端位置 " + m_game.MinecraftJarPath; 
         }
-        #endregion
-        #region ---- ---- ---- --
         private void winEditClientName_Unloaded(object sender, RoutedEventArgs e)
         {
             thisFrm = null;
         }
-        #endregion
-        #region ---- ---- ---- --
         private void UseChangeName()
         {
             // Empty or whitespace-only names are rejected and the dialog stays open for another
@@ -78,6 +71,5 @@ namespace RalnoRio.Win
                 UseChangeName();
             }
         }
-        #endregion
     }
 }

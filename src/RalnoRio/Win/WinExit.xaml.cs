@@ -5,7 +5,6 @@ namespace RalnoRio.Win
 {
     public partial class WinExit
     {
-        #region ---- ---- ---- --
         public static WinExit thisFrm;
 
         public WinExit()
@@ -33,8 +32,6 @@ namespace RalnoRio.Win
                 frm.ShowDialog();
             }
         }
-        #endregion
-        #region ---- ---- ---- --
 
         private void winExit_Loaded(object sender, RoutedEventArgs e)
         {
@@ -51,8 +48,6 @@ namespace RalnoRio.Win
                     break;
             }
         }
-        #endregion
-        #region ---- ---- ---- --
         private void winExit_Closed(object sender, System.EventArgs e)
         {
             thisFrm = null;
@@ -72,8 +67,6 @@ namespace RalnoRio.Win
             Base.AppConfig.Save();
         }
 
-        #endregion
-        #region ---- ---- ---- --
         private void xButtonOK_Click(object sender, RoutedEventArgs e)
         {
             ButtonExitAuto();
@@ -109,7 +102,6 @@ namespace RalnoRio.Win
             Application.Current.Shutdown();
         }
 
-        #endregion
         private void xCheckBox_Checked(object sender, RoutedEventArgs e)
         {
             // Setting this to 1 makes later calls to Load skip the dialog entirely.

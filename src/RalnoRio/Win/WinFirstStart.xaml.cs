@@ -5,15 +5,12 @@ namespace RalnoRio.Win
 {
     public partial class WinFirstStart
     {
-        #region ---- ---- ---- --
         public static WinFirstStart thisFrm;
 
         public WinFirstStart()
         {
             InitializeComponent();
         }
-        #endregion
-        #region ---- ---- ---- --
         public static void Load()
         {
             // The value is compared to "ON" exactly. A missing file or key falls back to "OFF", so
@@ -31,14 +28,10 @@ namespace RalnoRio.Win
                 frm.ShowDialog();
             }
         }
-        #endregion
-        #region ---- ---- ---- --
         private void winFirstStart_Loaded(object sender, RoutedEventArgs e)
         {
 
         }
-        #endregion
-        #region ---- ---- ---- --
         private void buttonDownload_Click(object sender, RoutedEventArgs e)
         {
             // The dialog closes first, so the download window opens after it rather than on top of
@@ -68,6 +61,5 @@ namespace RalnoRio.Win
             Base.IniHelper iniHelper = new Base.IniHelper(Base.App.AppDataPath + @"FirstStart.ini");
             iniHelper.WriteValue("WinFirstStart", "NotPop", "OFF");
         }
-        #endregion
     }
 }
