@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 namespace Base
 {
     /// <summary>
@@ -19,13 +17,11 @@ namespace Base
 
         public bool ok
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return ok_val;
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 ok_val = value;
@@ -33,13 +29,11 @@ namespace Base
         }
         public string message
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return message_val;
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 message_val = value;
@@ -47,13 +41,11 @@ namespace Base
         }
         public System.Diagnostics.Process process
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return process_val;
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 process_val = value;

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections;
 using System.IO;
-using System.Runtime.CompilerServices;
 
 
 
@@ -21,7 +20,6 @@ namespace Base
             m_mc_client_list = new ArrayList();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static MCGAMECLIENT[] GetAllMinecraft()
         {
             ArrayList list = new ArrayList();
@@ -44,7 +42,6 @@ namespace Base
             return (MCGAMECLIENT[])list.ToArray(typeof(MCGAMECLIENT));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool DeleteMinecraftAtList(string _path)
         {
             // Removes only the first entry whose jar path matches and stops there, so duplicates
@@ -64,7 +61,6 @@ namespace Base
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ArrayList CopyMinecraftToList(MCGAMECLIENT[] _mc_client)
         {
             ArrayList _add_list = new ArrayList();
@@ -82,7 +78,6 @@ namespace Base
             return _add_list;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Save()
         {
             try
@@ -107,7 +102,6 @@ namespace Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Load()
         {
             try
@@ -125,7 +119,6 @@ namespace Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void LoadInit()
         {
             try
@@ -152,7 +145,6 @@ namespace Base
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CheckListContains(MCGAMECLIENT _mc_client)
         {
             // A null client never counts as contained. Identity is the jar file name, compared by
@@ -167,7 +159,6 @@ namespace Base
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CheckListContains(ArrayList _list, MCGAMECLIENT _mc_client)
         {
             if (_mc_client == null)
@@ -180,7 +171,6 @@ namespace Base
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public MCGAMECLIENT[] SearchAllClient(out int _find_count)
         {
             SpeedFindPath find_path = new SpeedFindPath(App.FirstDrive, Processor.Search.versions_path);
@@ -214,7 +204,6 @@ namespace Base
             return (MCGAMECLIENT[])al.ToArray(typeof(MCGAMECLIENT));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public MCGAMECLIENT[] GetGameClientFromPath(string _path)
         {
             SpeedFindPath find_path = new SpeedFindPath(App.FirstDrive, Processor.Search.versions_path);

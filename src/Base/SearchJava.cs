@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace Base
 {
@@ -20,7 +19,6 @@ namespace Base
         /// </summary>
         public static ArrayList m_java_list = new ArrayList();
         //取出环境变量中ProgramFiles的安装路径 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int GetProgramFilesPath(out string _programFiles, out string _programFiles_x86)
         {
             // Either variable can come back null when it is not set in the environment.
@@ -30,7 +28,6 @@ namespace Base
             return 0;
         }
         // 更新当前Java列表
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static JAVA_VER[] UpdataJavaList()
         {
             // Keeps only non-null entries whose java executable still exists on disk, then writes
@@ -50,7 +47,6 @@ namespace Base
             Save();
             return (JAVA_VER[])_save_list.ToArray(typeof(JAVA_VER));
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static JAVA_VER AutoSelectJava()
         {
             if (m_java_list.Count == 0) return null;
@@ -89,7 +85,6 @@ namespace Base
             }
             return null;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool VersionExistJArray(string _version, JArray _array)
         {
             // Substring match against each allowed item. An item "1.8" matches a version "1.8.0",
@@ -100,7 +95,6 @@ namespace Base
             }
             return false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static JAVA_VER AutoSelectJava(JArray _version)
         {
             if (m_java_list.Count == 0) return null;
@@ -136,7 +130,6 @@ namespace Base
             return null;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool Save()
         {
             try
@@ -163,7 +156,6 @@ namespace Base
             }
 
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool Load()
         {
             try
@@ -187,7 +179,6 @@ namespace Base
                 return false;
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void ReloadJavaVer()
         {
             ArrayList _save_list = new System.Collections.ArrayList();
@@ -204,7 +195,6 @@ namespace Base
             }
             m_java_list = _save_list;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static JAVA_VER[] GetAllJavaVer()
         {
             ArrayList _save_list = new System.Collections.ArrayList();
@@ -224,7 +214,6 @@ namespace Base
             return (JAVA_VER[])_save_list.ToArray(typeof(JAVA_VER));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CheckListContains(JAVA_VER _java)
         {
             if (_java == null)
@@ -240,7 +229,6 @@ namespace Base
             return false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CheckListContains(ArrayList _list, JAVA_VER _java)
         {
             if (_java == null)
@@ -259,7 +247,6 @@ namespace Base
         /// 搜索java根路径
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static JAVA_VER[] SearchJavaPath()
         {
             System.Collections.ArrayList _ArrayList_Select = new System.Collections.ArrayList();
@@ -278,7 +265,6 @@ namespace Base
             // ones found now.
             return (JAVA_VER[])m_java_list.ToArray(typeof(JAVA_VER)); ;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static JAVA_VER[] SearchJavaPathNowPath()
         {
             System.Collections.ArrayList _ArrayList_Select = new System.Collections.ArrayList();
@@ -294,7 +280,6 @@ namespace Base
 
             return (JAVA_VER[])m_java_list.ToArray(typeof(JAVA_VER)); ;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static JAVA_VER[] SearchJavaPathFromPath(string _path)
         {
             System.Collections.ArrayList _ArrayList_Select = new System.Collections.ArrayList();
@@ -309,7 +294,6 @@ namespace Base
 
             return (JAVA_VER[])m_java_list.ToArray(typeof(JAVA_VER)); ;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string SearchJavaSystemPath()
         {
             string program_files = "";
@@ -357,7 +341,6 @@ namespace Base
             return "";
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static JAVA_VER GetJavaVerWithJavaPath(string _path)
         {
             DirectoryInfo java_info = new DirectoryInfo(_path);
@@ -423,7 +406,6 @@ namespace Base
         /// </summary>
         /// <param name="_path"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static JAVA_VER UpdataJavaVerWithJavaPath(string _path)
         {
             DirectoryInfo java_info = new DirectoryInfo(_path);
@@ -470,7 +452,6 @@ namespace Base
             }
             return null;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetJavaReleaseStringEx(string _str, string _key)
         {
             if (_str == "" || _key == "")
@@ -491,7 +472,6 @@ namespace Base
             }
             return "";
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static JAVA_VER GetJavaVer(string _ver)
         {
             foreach (JAVA_VER _item in m_java_list)
@@ -503,7 +483,6 @@ namespace Base
             }
             return null;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static JAVA_VER GetJavaFromPath(string _path)
         {
             foreach (JAVA_VER _item in m_java_list)

@@ -1,7 +1,3 @@
-using System.Runtime.CompilerServices;
-
-
-
 namespace Base
 {
     /// <summary>
@@ -16,12 +12,10 @@ namespace Base
         private int _lv;
         public JAVA_VER java
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._java;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._java = value;
@@ -30,12 +24,10 @@ namespace Base
 
         public int lv
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._lv;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._lv = value;
@@ -68,12 +60,10 @@ namespace Base
 
         public string show_name
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._show_name;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._show_name = value;
@@ -82,12 +72,10 @@ namespace Base
 
         public string ver
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._ver;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._ver = value;
@@ -96,12 +84,10 @@ namespace Base
 
         public string path
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._path;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._path = value;
@@ -110,12 +96,10 @@ namespace Base
 
         public string exe
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._exe;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._exe = value;
@@ -124,12 +108,10 @@ namespace Base
 
         public string os_name
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._os_name;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._os_name = value;
@@ -138,12 +120,10 @@ namespace Base
 
         public string os_version
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._os_version;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._os_version = value;
@@ -152,12 +132,10 @@ namespace Base
 
         public string os_arch
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._os_arch;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._os_arch = value;
@@ -166,12 +144,10 @@ namespace Base
 
         public bool x64
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._x64;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._x64 = value;
