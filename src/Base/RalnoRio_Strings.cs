@@ -36,7 +36,7 @@ namespace Base
             public const string symbol_newline = "\r\n";
             public const string symbol_equals = "=";
             public const string symbol_quotes = "\"";
-            public const string symbol_air = " ";
+            public const string symbol_space = " ";
 
             //显示名: Java 1.8.0_301 (64位)
             public const string java = "Java ";

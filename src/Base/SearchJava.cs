@@ -249,11 +249,10 @@ namespace Base
         /// <returns></returns>
         public static JAVA_VER[] SearchJavaPath()
         {
-            System.Collections.ArrayList _ArrayList_Select = new System.Collections.ArrayList();
             SpeedFindPath pathFind = new SpeedFindPath(RalnoRio_Strings.SearchJava.filename_java, RalnoRio_Strings.SearchJava.filename_java_exe);
             pathFind.Start(5);
-            System.Collections.ArrayList _ArrayList = pathFind.GetPathFind();
-            foreach (string _path in _ArrayList)
+            System.Collections.ArrayList _found_paths = pathFind.GetPathFind();
+            foreach (string _path in _found_paths)
             {
                 // Each found folder is added to m_java_list only when it qualifies. The return
                 // value of this call is ignored here.
@@ -263,36 +262,34 @@ namespace Base
 
             // Returns the whole list, including runtimes known before this search, not just the
             // ones found now.
-            return (JAVA_VER[])m_java_list.ToArray(typeof(JAVA_VER)); ;
+            return (JAVA_VER[])m_java_list.ToArray(typeof(JAVA_VER));
         }
         public static JAVA_VER[] SearchJavaPathNowPath()
         {
-            System.Collections.ArrayList _ArrayList_Select = new System.Collections.ArrayList();
             SpeedFindPath pathFind = new SpeedFindPath(RalnoRio_Strings.SearchJava.filename_java, RalnoRio_Strings.SearchJava.filename_java_exe);
             // Same search as SearchJavaPath, but started from the working directory.
             pathFind.Start(5, Directory.GetCurrentDirectory());
-            System.Collections.ArrayList _ArrayList = pathFind.GetPathFind();
-            foreach (string _path in _ArrayList)
+            System.Collections.ArrayList _found_paths = pathFind.GetPathFind();
+            foreach (string _path in _found_paths)
             {
                 GetJavaVerWithJavaPath(_path);
 
             }
 
-            return (JAVA_VER[])m_java_list.ToArray(typeof(JAVA_VER)); ;
+            return (JAVA_VER[])m_java_list.ToArray(typeof(JAVA_VER));
         }
         public static JAVA_VER[] SearchJavaPathFromPath(string _path)
         {
-            System.Collections.ArrayList _ArrayList_Select = new System.Collections.ArrayList();
             SpeedFindPath pathFind = new SpeedFindPath(RalnoRio_Strings.SearchJava.filename_java, RalnoRio_Strings.SearchJava.filename_java_exe);
             pathFind.Start(5, _path);
-            System.Collections.ArrayList _ArrayList = pathFind.GetPathFind();
-            foreach (string __path in _ArrayList)
+            System.Collections.ArrayList _found_paths = pathFind.GetPathFind();
+            foreach (string __path in _found_paths)
             {
                 GetJavaVerWithJavaPath(__path);
 
             }
 
-            return (JAVA_VER[])m_java_list.ToArray(typeof(JAVA_VER)); ;
+            return (JAVA_VER[])m_java_list.ToArray(typeof(JAVA_VER));
         }
         public static string SearchJavaSystemPath()
         {
@@ -410,7 +407,7 @@ namespace Base
         {
             DirectoryInfo java_info = new DirectoryInfo(_path);
             string java_name = java_info.Name;
-            bool _32range = MCSysem.Is64BitSys();
+            bool _64bit = MCSysem.Is64BitSys();
             if (java_name.Substring(0, 3) == RalnoRio_Strings.SearchJava.jdk)
             {
                 java_name = java_name.Replace(RalnoRio_Strings.SearchJava.jdk, RalnoRio_Strings.SearchJava.jre);
@@ -445,7 +442,7 @@ namespace Base
                 JAVA_VER _new_ver = new JAVA_VER { show_name = _show_name, ver = _ver, path = _path, exe = _path + RalnoRio_Strings.SearchJava.filename_java_exe, x64 = is64, os_arch = _os_arch, os_name = _os_name, os_version = _os_version };
                 // Same bitness rule as GetJavaVerWithJavaPath, but the result is not added to the
                 // list.
-                if (!((!_32range) && is64))
+                if (!((!_64bit) && is64))
                     return _new_ver;
                 else
                     return null;
@@ -468,7 +465,7 @@ namespace Base
                 if (_split_line.Length == 2 && _split_line[0] == _key)
                     return _split_line[1].Replace(RalnoRio_Strings.SearchJava.symbol_quotes, "")
                         .Replace(RalnoRio_Strings.SearchJava.symbol_newline, "")
-                        .Replace(RalnoRio_Strings.SearchJava.symbol_air, "");
+                        .Replace(RalnoRio_Strings.SearchJava.symbol_space, "");
             }
             return "";
         }
