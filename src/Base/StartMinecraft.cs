@@ -213,15 +213,15 @@ namespace Base
             if (!String.IsNullOrEmpty(_server))
             {
                 string result = string.Empty;
-                string[] aa = _server.Split(":".ToCharArray());
-                if (aa.Length == 2)
+                string[] host_port = _server.Split(":".ToCharArray());
+                if (host_port.Length == 2)
                 {
-                    result += " --server " + QuoteArgument(aa[0]);
-                    result += " --port " + QuoteArgument(aa[1]);
+                    result += " --server " + QuoteArgument(host_port[0]);
+                    result += " --port " + QuoteArgument(host_port[1]);
                 }
-                else if (aa.Length == 1)
+                else if (host_port.Length == 1)
                 {
-                    result += " --server " + QuoteArgument(aa[0]);
+                    result += " --server " + QuoteArgument(host_port[0]);
                     result += " --port " + "25565";
                 }
 
@@ -268,9 +268,9 @@ namespace Base
             LogClass.Write(LangRes.LangRes.Res("StartMinecraft_GetMCPathTry"));
             if (m_json.Property("jar") != null)
             {
-                string m = Directory.GetParent(m_path).FullName + @"\" + m_json["jar"].ToString() + @"\" + m_json["jar"].ToString() + ".jar";
-                LogClass.Write(LangRes.LangRes.Res("StartMinecraft_GetMainJar") + m);
-                return m;
+                string jar = Directory.GetParent(m_path).FullName + @"\" + m_json["jar"].ToString() + @"\" + m_json["jar"].ToString() + ".jar";
+                LogClass.Write(LangRes.LangRes.Res("StartMinecraft_GetMainJar") + jar);
+                return jar;
             }
 
 
@@ -297,21 +297,21 @@ namespace Base
                     if (json.Property("inheritsFrom") != null)
                     {
                         ArrayList json_list = new ArrayList();
-                        JObject json1 = GetInheritsFrom(json["inheritsFrom"].ToString());
-                        json_list.Add(json1);
-                        while (json1.Property("inheritsFrom") != null)
+                        JObject parent_json = GetInheritsFrom(json["inheritsFrom"].ToString());
+                        json_list.Add(parent_json);
+                        while (parent_json.Property("inheritsFrom") != null)
                         {
-                            json1 = GetInheritsFrom(json1["inheritsFrom"].ToString());
-                            json_list.Add(json1);
+                            parent_json = GetInheritsFrom(parent_json["inheritsFrom"].ToString());
+                            json_list.Add(parent_json);
                         }
                         //合并libraries
-                        foreach (JObject json2 in json_list)
+                        foreach (JObject parent in json_list)
                         {
-                            ((JArray)json["libraries"]).Merge((JArray)json2["libraries"]);
+                            ((JArray)json["libraries"]).Merge((JArray)parent["libraries"]);
                             //存在资源版本
                             if (json.Property("assets") == null)
                             {
-                                json["assets"] = json2["assets"];
+                                json["assets"] = parent["assets"];
                             }
                         }
                         LogClass.Write(LangRes.LangRes.Res("StartMinecraft_GetMainJarJson") + json_list.Count.ToString());
@@ -391,22 +391,22 @@ namespace Base
                         _url = "";
                         return "";
                     }
-                    string des = _item["natives"][m_java.osself].ToString();
-                    des = des.Replace("${arch}", m_arch);
-                    path += "-" + des;
+                    string classifier = _item["natives"][m_java.osself].ToString();
+                    classifier = classifier.Replace("${arch}", m_arch);
+                    path += "-" + classifier;
                 }
                 path += ".jar";
             }
             //下载组装
             string url = path.Replace(@"\", @"/");//url是必需的
             _url = url;
-            string absoluteurl = m_path_work + @"\libraries\" + path;
-            if (!File.Exists(absoluteurl))
+            string absolute_path = m_path_work + @"\libraries\" + path;
+            if (!File.Exists(absolute_path))
             {
                 //下载库选项
                 MCLibraries mcl = new MCLibraries();
                 //下载
-                WinRunGame.ShowText(LangRes.LangRes.Res("StartMinecraft_Download") + Path.GetFileName(absoluteurl));
+                WinRunGame.ShowText(LangRes.LangRes.Res("StartMinecraft_Download") + Path.GetFileName(absolute_path));
                 mcl.DownLibraries(url, m_path_work + @"\libraries\" + path, path);
             }
             //natives类型不需要增加jar
@@ -443,13 +443,13 @@ namespace Base
                     if (_lib != "" && _lib != null)
                     {
                         
-                        string _mm = m_path_work + @"\libraries\" + _lib;
-                        LogClass.Write(_mm);
-                        if (File.Exists(_mm))
+                        string _lib_file = m_path_work + @"\libraries\" + _lib;
+                        LogClass.Write(_lib_file);
+                        if (File.Exists(_lib_file))
                         {
                             count++;
                         }
-                        librares += _mm + ";";
+                        librares += _lib_file + ";";
                         
                     }
                 }
