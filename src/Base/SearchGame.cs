@@ -128,12 +128,12 @@ namespace Base
                 // entries stay unrefreshed.
                 for (int i = 0; i < m_mc_client_list.Count; i++)
                 {
-                    MCGAMECLIENT _mc_c = (MCGAMECLIENT)m_mc_client_list[i];
-                    if (_mc_c != null)
+                    MCGAMECLIENT _client = (MCGAMECLIENT)m_mc_client_list[i];
+                    if (_client != null)
                     {
-                        if (_mc_c.MinecraftJarPath != "" && _mc_c.MinecraftJarPath != null)
+                        if (_client.MinecraftJarPath != "" && _client.MinecraftJarPath != null)
                         {
-                            GetGameClientData get_client_data = new GetGameClientData(_mc_c.MinecraftJarPath);
+                            GetGameClientData get_client_data = new GetGameClientData(_client.MinecraftJarPath);
                             m_mc_client_list[i] = get_client_data.GetGameClientMCStruct();
                         }
                     }
@@ -178,30 +178,30 @@ namespace Base
             // path; every subfolder of such a folder is treated as one candidate version.
             find_path.Start(6);
             ArrayList path_list = find_path.GetPathFind();
-            ArrayList al = new ArrayList();
+            ArrayList found_clients = new ArrayList();
             int find_count = 0;
-            foreach (string _findd_path in path_list)
+            foreach (string _found_path in path_list)
             {
                 // Directory.GetDirectories throws if a found path disappeared or is unreadable;
                 // nothing here catches it.
-                string[] _versions_path = Directory.GetDirectories(_findd_path + Processor.Search.versions_path);
+                string[] _versions_path = Directory.GetDirectories(_found_path + Processor.Search.versions_path);
                 foreach (string _version_path in _versions_path)
                 {
-                    GetGameClientData ggcd = new GetGameClientData(_version_path);
-                    MCGAMECLIENT _mc_client = ggcd.GetGameClientMCStruct();
+                    GetGameClientData client_data = new GetGameClientData(_version_path);
+                    MCGAMECLIENT _mc_client = client_data.GetGameClientMCStruct();
                     if (_mc_client != null)
                     {
                         // Counts every client found on disk, including ones already in the list,
                         // so the count can be larger than the number newly added.
                         find_count++;
-                        al.Add(_mc_client);
+                        found_clients.Add(_mc_client);
                     }
                 }
             }
-            CopyMinecraftToList((MCGAMECLIENT[])al.ToArray(typeof(MCGAMECLIENT)));
+            CopyMinecraftToList((MCGAMECLIENT[])found_clients.ToArray(typeof(MCGAMECLIENT)));
             _find_count = find_count;
             // Returns all clients found, not only the new ones that were merged and saved.
-            return (MCGAMECLIENT[])al.ToArray(typeof(MCGAMECLIENT));
+            return (MCGAMECLIENT[])found_clients.ToArray(typeof(MCGAMECLIENT));
         }
 
         public MCGAMECLIENT[] GetGameClientFromPath(string _path)
@@ -209,20 +209,20 @@ namespace Base
             SpeedFindPath find_path = new SpeedFindPath(App.FirstDrive, Processor.Search.versions_path);
             find_path.Start(5, _path);
             ArrayList path_list = find_path.GetPathFind();
-            ArrayList al = new ArrayList();
-            foreach (string _findd_path in path_list)
+            ArrayList found_clients = new ArrayList();
+            foreach (string _found_path in path_list)
             {
-                string[] _versions_path = Directory.GetDirectories(_findd_path + Processor.Search.versions_path);
+                string[] _versions_path = Directory.GetDirectories(_found_path + Processor.Search.versions_path);
                 foreach (var _version_path in _versions_path)
                 {
-                    GetGameClientData ggcd = new GetGameClientData(_version_path);
-                    MCGAMECLIENT _mc_client = ggcd.GetGameClientMCStruct();
+                    GetGameClientData client_data = new GetGameClientData(_version_path);
+                    MCGAMECLIENT _mc_client = client_data.GetGameClientMCStruct();
                     if (_mc_client != null)
-                        al.Add(_mc_client);
+                        found_clients.Add(_mc_client);
                 }
             }
             // Unlike SearchAllClient, returns only the clients newly added to the stored list.
-            return (MCGAMECLIENT[])CopyMinecraftToList((MCGAMECLIENT[])al.ToArray(typeof(MCGAMECLIENT))).ToArray(typeof(MCGAMECLIENT));
+            return (MCGAMECLIENT[])CopyMinecraftToList((MCGAMECLIENT[])found_clients.ToArray(typeof(MCGAMECLIENT))).ToArray(typeof(MCGAMECLIENT));
         }
     }
 }
