@@ -111,7 +111,7 @@ namespace Base
         /// gets message 2049 and this process exits. Otherwise the first listed process other than
         /// this one is killed and startup continues. Errors are only logged.
         /// </summary>
-        void CreateMutex()
+        void CheckSingleInstance()
         {
             Process[] processes = System.Diagnostics.Process.GetProcessesByName(System.Windows.Forms.Application.ProductName);
             if (processes.Length > 1)
@@ -146,9 +146,9 @@ namespace Base
         {
             try
             {
-                CreateMutex();
+                CheckSingleInstance();
                 // Handlers are registered only after the instance check, so failures in
-                // CreateMutex are not reported through them.
+                // CheckSingleInstance are not reported through them.
                 AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
                 DispatcherUnhandledException += Current_DispatcherUnhandledException;
             }
