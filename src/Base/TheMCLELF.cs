@@ -308,18 +308,18 @@ namespace Base {
 
             string _subkey;
             string _count;
-            string _time = "YOUR_APP_KEY";
+            string _app_key = "YOUR_APP_KEY";
             string _md5 = "";
 
             lock(t) {
 
                 if(GetNowAllKey(out _subkey, out _count)) {
 
-                    _md5 = MCHash.HashMD5.GetMD5Str(_count + _time +  _subkey + "YOUR_COUNTER_SALT");
+                    _md5 = MCHash.HashMD5.GetMD5Str(_count + _app_key +  _subkey + "YOUR_COUNTER_SALT");
 
                     t.Clear();
 
-                    return "key=" + _time + "&subkey=" + _subkey + "&count=" + _count + "&md5=" + _md5;
+                    return "key=" + _app_key + "&subkey=" + _subkey + "&count=" + _count + "&md5=" + _md5;
                 }
             }
 
