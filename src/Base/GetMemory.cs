@@ -12,12 +12,12 @@ namespace Base
         {
             try
             {
-                long s = 0L;
-                foreach (ManagementBaseObject obj2 in new ManagementClass("Win32_PhysicalMemory").GetInstances())
+                long capacity = 0L;
+                foreach (ManagementBaseObject module in new ManagementClass("Win32_PhysicalMemory").GetInstances())
                 {
-                    s += long.Parse(((ManagementObject)obj2)["Capacity"].ToString());
+                    capacity += long.Parse(module["Capacity"].ToString());
                 }
-                return (int)((s / 0x400L) / 0x400L);
+                return (int)(capacity / 1024L / 1024L);
             }
             catch
             {
@@ -35,40 +35,40 @@ namespace Base
         {
             try
             {
-                int phisicalMemory = GetPhisicalMemory();
-                int num = phisicalMemory / 4;
-                if (phisicalMemory == 0)
+                int physicalMemory = GetPhisicalMemory();
+                int mem = physicalMemory / 4;
+                if (physicalMemory == 0)
                 {
-                    num = 0x400;
+                    mem = 1024;
                 }
-                if (phisicalMemory <= 0x400)
+                if (physicalMemory <= 1024)
                 {
-                    num = 0x200;
+                    mem = 512;
                 }
-                int num2 = 0;
-                while (num2 < 0x1000)
+                int step = 0;
+                while (step < 4096)
                 {
-                    num2 += 0x200;
-                    if ((num - num2) < 0x100)
+                    step += 512;
+                    if ((mem - step) < 256)
                     {
-                        num = num2;
+                        mem = step;
                         break;
                     }
                 }
                 // Reached unchanged when the quarter is at least 4352, so it is capped here.
-                if (num > 0x1000)
+                if (mem > 4096)
                 {
-                    num = 0x1000;
+                    mem = 4096;
                 }
-                if (num < 0x200)
+                if (mem < 512)
                 {
-                    num = 0x200;
+                    mem = 512;
                 }
-                return num;
+                return mem;
             }
             catch
             {
-                return 0x400;
+                return 1024;
             }
         }
     }
