@@ -8,7 +8,7 @@ namespace Base
         public const string _JSON_CLIENT_LIST = "http://www.launcher-home.example/api/client/list.json";
         public const string _JSON_RESPACK_LIST = "http://www.launcher-home.example/api/respack/list.json";
 
-        public const string _JSON_KEY_APTITUDE = "name";
+        public const string _JSON_KEY_NAME = "name";
         public const string _JSON_KEY_URL = "url";
         public const string _JSON_KEY_ID = "id";
         public const string _JSON_KEY_SPACK = "spack";

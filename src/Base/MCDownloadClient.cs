@@ -83,7 +83,7 @@ namespace Base
                 MainUIDownload.AddDownloadItem(new MAIN_DOWNLOAD_ITEM()
                 {
                     type = DownloadType.GameClient,
-                    showName = _json[MCAPI._JSON_KEY_APTITUDE].ToString(),
+                    showName = _json[MCAPI._JSON_KEY_NAME].ToString(),
                     url = _json[MCAPI._JSON_KEY_URL].ToString(),
                     cachePath = path + "\\" + System.IO.Path.GetFileName(_json[MCAPI._JSON_KEY_URL].ToString()),
                     id = _json[MCAPI._JSON_KEY_ID].ToObject<int>(),
@@ -190,7 +190,7 @@ namespace Base
                         MainUIDownload.AddDownloadItem(new MAIN_DOWNLOAD_ITEM()
                         {
                             type = DownloadType.GameClient,
-                            showName = _client[MCAPI._JSON_KEY_APTITUDE].ToString()+"<资源>",
+                            showName = _client[MCAPI._JSON_KEY_NAME].ToString()+"<资源>",
                             url = jobj[MCAPI._JSON_KEY_URL].ToString(),
                             cachePath = _save_path + "\\" + System.IO.Path.GetFileName(jobj[MCAPI._JSON_KEY_URL].ToString()),
                             id = _client[MCAPI._JSON_KEY_ID].ToObject<int>(),

@@ -68,10 +68,10 @@ namespace RalnoRio.Tests
         {
             JObject list = MCDownloadClient.GetClientList();
             JObject client = (JObject)list[EasyJson.jclientlist][0];
-            Assert.Equal("Stub Client 1.8.9", client[MCAPI._JSON_KEY_APTITUDE].ToString());
+            Assert.Equal("Stub Client 1.8.9", client[MCAPI._JSON_KEY_NAME].ToString());
 
             JObject pack = MCDownloadClient.GetVersionRespackJson(client);
-            Assert.Equal("Stub Pack 1.8.9", pack[MCAPI._JSON_KEY_APTITUDE].ToString());
+            Assert.Equal("Stub Pack 1.8.9", pack[MCAPI._JSON_KEY_NAME].ToString());
             Assert.Null(MCDownloadClient.GetVersionRespackJson(new JObject { ["version"] = "1.12.2" }));
         }
 

@@ -190,13 +190,13 @@ namespace RalnoRio.Win
                 JObject jobj = (JObject)((dynamic)_object).mc_show_down;
                 string url = jobj[MCAPI._JSON_KEY_URL].ToString();
                 string save_path = MCDownloadClient.GetObjectCachePath() + "/" + Path.GetFileName(url);
-                SetDownloadText("下载:" + jobj[MCAPI._JSON_KEY_APTITUDE]);
+                SetDownloadText("下载:" + jobj[MCAPI._JSON_KEY_NAME]);
                 // DownloadBase reports to ShowDownload and stops on m_cancel_token_source.
                 if (new MCDownloadClient().DownloadBase(url, save_path))
                 {
-                    SetDownloadText("解压:" + jobj[MCAPI._JSON_KEY_APTITUDE]);
+                    SetDownloadText("解压:" + jobj[MCAPI._JSON_KEY_NAME]);
                     Zip.UnZipAll(save_path, Directory.GetCurrentDirectory());
-                    MCDownloadClient.SearchNewClientSelect(jobj[MCAPI._JSON_KEY_APTITUDE].ToString());
+                    MCDownloadClient.SearchNewClientSelect(jobj[MCAPI._JSON_KEY_NAME].ToString());
                 }
             }
             catch (Exception)
