@@ -9,7 +9,7 @@ namespace Base
     /// </summary>
     public static class EasyJson
     {
-        public const string jValue = "/";
+        public const string jPathSeparator = "/";
         public const string jNotDownload = "未下载";
         public const string jclientlist = "client_list";
         public const string jmcdirectory = "mc_game_directory";

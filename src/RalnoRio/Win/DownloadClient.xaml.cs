@@ -68,7 +68,7 @@ namespace RalnoRio.Win
                 ArrayList listview = new ArrayList();
                 foreach (dynamic c in listViewClientList.ItemsSource)
                 {
-                    if (Directory.Exists(Directory.GetCurrentDirectory() + EasyJson.jValue + c.mc_game_directory))
+                    if (Directory.Exists(Directory.GetCurrentDirectory() + EasyJson.jPathSeparator + c.mc_game_directory))
                     {
                         c.client_exist = true;
                         c.ui_message = "";
@@ -98,7 +98,7 @@ namespace RalnoRio.Win
                         {
                             // path and path1 are computed but not read; installed state here comes
                             // from ElfIdExist on the id, not from the directory.
-                            string path = Directory.GetCurrentDirectory() + EasyJson.jValue + j[EasyJson.jmcdirectory].ToString();
+                            string path = Directory.GetCurrentDirectory() + EasyJson.jPathSeparator + j[EasyJson.jmcdirectory].ToString();
                             string path1 = j.ToString();
                             if (RalnoRio.MCClient.FindClientInfo.ElfIdExist(j[EasyJson.jid].ToString()))
                             {
