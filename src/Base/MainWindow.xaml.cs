@@ -555,12 +555,12 @@ namespace Base
 			{
 				try
 				{
-					MCGAMECLIENT filepath = (MCGAMECLIENT)dataGridGameClient.Items[dataGridGameClient.SelectedIndex];
-					if (filepath != null)
+					MCGAMECLIENT game = (MCGAMECLIENT)dataGridGameClient.Items[dataGridGameClient.SelectedIndex];
+					if (game != null)
 					{
-						if (filepath.MinecraftPath != null)
+						if (game.MinecraftPath != null)
 						{
-							string path = filepath.MinecraftPath;
+							string path = game.MinecraftPath;
 							System.Diagnostics.Process.Start("explorer.exe", path);
 						}
 					}
@@ -1403,11 +1403,11 @@ namespace Base
 		{
 			try
 			{
-				MCGAMECLIENT filepath = (MCGAMECLIENT)dataGridGameClient.SelectedItem;
-				if (filepath != null
-					&& filepath.MinecraftRunPath != null)
+				MCGAMECLIENT game = (MCGAMECLIENT)dataGridGameClient.SelectedItem;
+				if (game != null
+					&& game.MinecraftRunPath != null)
 				{
-					string path = filepath.MinecraftRunPath + "/screenshots";
+					string path = game.MinecraftRunPath + "/screenshots";
 					if (Directory.Exists(path) == true)
 					{
 						System.Diagnostics.Process.Start(path);
@@ -1428,11 +1428,11 @@ namespace Base
 		{
 			try
 			{
-				MCGAMECLIENT filepath = (MCGAMECLIENT)dataGridGameClient.SelectedItem;
-				if (filepath != null
-					&& filepath.MinecraftJarPath != null)
+				MCGAMECLIENT game = (MCGAMECLIENT)dataGridGameClient.SelectedItem;
+				if (game != null
+					&& game.MinecraftJarPath != null)
 				{
-					System.Diagnostics.Process.Start(filepath.MinecraftJarPath);
+					System.Diagnostics.Process.Start(game.MinecraftJarPath);
 				}
 			}
 			catch (Exception ex)
@@ -1447,11 +1447,11 @@ namespace Base
 			{
 				try
 				{
-					MCGAMECLIENT filepath = (MCGAMECLIENT)dataGridGameClient.SelectedItem;
-					if (filepath != null
-						&& filepath.MinecraftModPath != null)
+					MCGAMECLIENT game = (MCGAMECLIENT)dataGridGameClient.SelectedItem;
+					if (game != null
+						&& game.MinecraftModPath != null)
 					{
-						string path = filepath.MinecraftModPath;
+						string path = game.MinecraftModPath;
 						if (!Directory.Exists(path))
 						{
 							Directory.CreateDirectory(path);
@@ -1472,11 +1472,11 @@ namespace Base
 			{
 				try
 				{
-					MCGAMECLIENT filepath = (MCGAMECLIENT)dataGridGameClient.SelectedItem;
-					if (filepath != null
-						&& filepath.MinecraftRunPath != null)
+					MCGAMECLIENT game = (MCGAMECLIENT)dataGridGameClient.SelectedItem;
+					if (game != null
+						&& game.MinecraftRunPath != null)
 					{
-						string path = filepath.MinecraftRunPath + "/resourcepacks";
+						string path = game.MinecraftRunPath + "/resourcepacks";
 						if (!Directory.Exists(path))
 						{
 							Directory.CreateDirectory(path);
@@ -1505,15 +1505,15 @@ namespace Base
 		{
 			try
 			{
-				MCGAMECLIENT filepath = (MCGAMECLIENT)dataGridGameClient.SelectedItem;
-				if (filepath != null
-					&& filepath.MinecraftJarPath != null)
+				MCGAMECLIENT game = (MCGAMECLIENT)dataGridGameClient.SelectedItem;
+				if (game != null
+					&& game.MinecraftJarPath != null)
 				{
-					String path = filepath.MinecraftJarPath;
+					String path = game.MinecraftJarPath;
 					// On Yes, the version is removed from the list before its directory is
 					// deleted. If the delete fails, the list entry is already gone and the error
 					// is shown. The list refreshes either way.
-					if (System.Windows.MessageBox.Show("是否删除版本：" + filepath.MinecraftName + "\r\n在目录：" + path, " 启动器", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) == MessageBoxResult.Yes)
+					if (System.Windows.MessageBox.Show("是否删除版本：" + game.MinecraftName + "\r\n在目录：" + path, " 启动器", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) == MessageBoxResult.Yes)
 					{
 						//删除项目
 						SearchGame.DeleteMinecraftAtList(path);
