@@ -268,8 +268,8 @@ namespace Base
 			menuExit.Name = "mnuExit";
 			menuExit.Click += new EventHandler(InitNotify_Menu_Click);
 
-			System.Windows.Forms.MenuItem[] childen = new System.Windows.Forms.MenuItem[] { menuAbout, menuExit };
-			notifyicon.ContextMenu = new System.Windows.Forms.ContextMenu(childen);
+			System.Windows.Forms.MenuItem[] menuItems = new System.Windows.Forms.MenuItem[] { menuAbout, menuExit };
+			notifyicon.ContextMenu = new System.Windows.Forms.ContextMenu(menuItems);
 		}
 
 		private void Notifyicon_MouseDoubleClick(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -1131,7 +1131,7 @@ namespace Base
 		private void btnAddMod_Click(object sender, RoutedEventArgs e)
 		{
 			//获得当前
-			MCGAMECLIENT game = comboBoxGameClientMods.SelectedItem != null ? (MCGAMECLIENT)comboBoxGameClientMods.SelectedItem : null;
+			MCGAMECLIENT game = (MCGAMECLIENT)comboBoxGameClientMods.SelectedItem;
 			if (game != null)
 			{
 				menuAddModLocal.IsEnabled = true;
@@ -1164,8 +1164,7 @@ namespace Base
 			{
 				return;
 			}
-			MCGAMECLIENT game = _game;
-			MCDirectory.CheckAndCreateDirectory(game.MinecraftModPath);
+			MCDirectory.CheckAndCreateDirectory(_game.MinecraftModPath);
 			foreach (var file in _files)
 			{
 				if (File.Exists(file))
@@ -1173,7 +1172,7 @@ namespace Base
 					string filename = System.IO.Path.GetFileName(file);
 					// Existing mods with the same file name are overwritten. Paths that are not
 					// existing files, such as dropped folders, are skipped.
-					File.Copy(file, game.MinecraftModPath + "/" + filename, true);
+					File.Copy(file, _game.MinecraftModPath + "/" + filename, true);
 				}
 			}
 			//刷新mod列表
@@ -1188,7 +1187,7 @@ namespace Base
 				String[] files;
 				if (MCFile.ShowFileSelect("选择复制到Mod库的文件", "Mod文件(*.jar;*.zip;*.litemod)|*.jar;*.zip;*.litemod", out files))
 				{
-					MCGAMECLIENT game = comboBoxGameClientMods.SelectedItem != null ? (MCGAMECLIENT)comboBoxGameClientMods.SelectedItem : null;
+					MCGAMECLIENT game = (MCGAMECLIENT)comboBoxGameClientMods.SelectedItem;
 					AddModFile(game, files);
 					//更新mod数量
 					RalnoRio.MCClient.EditClientInfo.UpdataClientModCount(game);
@@ -1196,7 +1195,7 @@ namespace Base
 			}
 			catch (Exception ex)
 			{
-				MainMessageBox("添加失败" + ex.Message.ToString());
+				MainMessageBox("添加失败" + ex.Message);
 			}
 		}
 
@@ -1525,7 +1524,7 @@ namespace Base
 			}
 			catch (Exception ex)
 			{
-				MainMessageBox("错误信息" + ex.Message.ToString());
+				MainMessageBox("错误信息" + ex.Message);
 			}
 		}
 
@@ -1548,7 +1547,7 @@ namespace Base
 			}
 			catch (Exception ex)
 			{
-				MainMessageBox("删除失败" + ex.Message.ToString());
+				MainMessageBox("删除失败" + ex.Message);
 			}
 		}
 
@@ -1844,14 +1843,14 @@ namespace Base
 				return;
 			}
 
-			MCGAMECLIENT game = comboBoxGameClientMods.SelectedItem != null ? (MCGAMECLIENT)comboBoxGameClientMods.SelectedItem : null;
+			MCGAMECLIENT game = (MCGAMECLIENT)comboBoxGameClientMods.SelectedItem;
 			try
 			{
 				AddModFile(game, droparray);
 			}
 			catch (Exception ex)
 			{
-				MainMessageBox("添加失败" + ex.Message.ToString());
+				MainMessageBox("添加失败" + ex.Message);
 			}
 		}
 
