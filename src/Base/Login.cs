@@ -255,7 +255,6 @@ namespace Base
         public static bool ValidateMinecraft(LOGINDATA _login_data)
         {
             JObject root = new JObject();
-            JObject agent = new JObject();
             // Both tokens must be non-null here; a null value throws before any request is sent.
             root["accessToken"] = _login_data.accessToken.Trim();
             root["clientToken"] = _login_data.clientToken.Trim();
@@ -264,7 +263,7 @@ namespace Base
             LOGINPOSTRET loginret = PostWebRequest(m_url_validate, login_data);
             // The body is read before the null check and is empty for a 204 reply; PostWebRequest
             // never returns null for web errors, but other exception types escape it uncaught.
-            LogClass.Write("login return:" + loginret.ret.ToString());
+            LogClass.Write("login return:" + loginret.ret);
             if (loginret == null) { return false; }
             // Only 204 counts as valid; any other status, or an unset status of 0 after a network
             // failure, is treated as invalid.
