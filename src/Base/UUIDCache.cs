@@ -20,11 +20,11 @@ namespace Base
                     }
                 }
 
-                return Guid.NewGuid().ToString("N"); ;
+                return Guid.NewGuid().ToString("N");
             }
             catch (Exception ex)
             {
-                return Guid.NewGuid().ToString("N"); ;
+                return Guid.NewGuid().ToString("N");
             }
         }
     }
