@@ -20,7 +20,6 @@ namespace Base
             m_path_find = new ArrayList();
             m_path = _path;
             m_file = _file;
-            m_path_find = new ArrayList();
         }
 
         public ArrayList GetPathFind()
@@ -40,7 +39,7 @@ namespace Base
             return t_array;
         }
 
-        public string[] GetDisk2()
+        public string[] GetLogicalDrives()
         {
             return Directory.GetLogicalDrives();
         }
@@ -77,11 +76,11 @@ namespace Base
 
                         // Any failure here, such as access denied, is swallowed and that folder's
                         // children are simply not added to the next level.
-                        string[] files1 = Directory.GetDirectories(item_path);
+                        string[] sub_dirs = Directory.GetDirectories(item_path);
 
                         // Each merge copies the whole accumulated array, so a wide level costs
                         // time quadratic in its folder count.
-                        path_array = MergerArray(path_array, files1);
+                        path_array = MergerArray(path_array, sub_dirs);
                     }
                     catch (Exception ex)
                     {
@@ -118,7 +117,7 @@ namespace Base
 
         public bool Start(int _page)
         {
-            string[] _path_array = GetDisk2();
+            string[] _path_array = GetLogicalDrives();
             for (int i = 0; i < _page; i++)
             {
                 _path_array = GetNextPage(_path_array);
@@ -133,17 +132,15 @@ namespace Base
         /// </summary>
         public Task<bool> StartTask(int _page)
         {
-            Task<bool> t = Task.Factory.StartNew(() =>
+            return Task.Factory.StartNew(() =>
             {
-                string[] _path_array = GetDisk2();
+                string[] _path_array = GetLogicalDrives();
                 for (int i = 0; i < _page; i++)
                 {
                     _path_array = GetNextPage(_path_array);
                 }
                 return true;
             });
-
-            return t;
         }
     }
 }
