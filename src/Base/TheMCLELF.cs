@@ -257,7 +257,7 @@ namespace Base {
     // 计数器
     class EasyCounter {
 
-        static Hashtable t = new Hashtable();
+        static Hashtable m_counts = new Hashtable();
 
         public static void ThreadCounterStart() {
             Task _task = new Task(ThreadCounter);
@@ -275,16 +275,16 @@ namespace Base {
 
         public static void SetKey(string _key) {
 
-            lock(t) {
+            lock(m_counts) {
 
-                if(t.ContainsKey(_key)) {
+                if(m_counts.ContainsKey(_key)) {
 
-                    int _now = (int)t[_key];
+                    int _now = (int)m_counts[_key];
                     _now++;
-                    t[_key] = _now;
+                    m_counts[_key] = _now;
 
                 } else {
-                    t.Add(_key, 1);
+                    m_counts.Add(_key, 1);
                 }
             }
         }
@@ -311,13 +311,13 @@ namespace Base {
             string _app_key = "YOUR_APP_KEY";
             string _md5 = "";
 
-            lock(t) {
+            lock(m_counts) {
 
                 if(GetNowAllKey(out _subkey, out _count)) {
 
                     _md5 = MCHash.HashMD5.GetMD5Str(_count + _app_key +  _subkey + "YOUR_COUNTER_SALT");
 
-                    t.Clear();
+                    m_counts.Clear();
 
                     return "key=" + _app_key + "&subkey=" + _subkey + "&count=" + _count + "&md5=" + _md5;
                 }
@@ -328,7 +328,7 @@ namespace Base {
 
         static bool GetNowAllKey(out string _subkey, out string _count) {
 
-            if(t.Count == 0) {
+            if(m_counts.Count == 0) {
                 _subkey = "";
                 _count = "";
                 return false;
@@ -337,7 +337,7 @@ namespace Base {
             string _subkey_s = "";
             string _count_s = "";
 
-            foreach(DictionaryEntry _de in t) {
+            foreach(DictionaryEntry _de in m_counts) {
                 _subkey_s = _subkey_s + _de.Key + ",";
                 _count_s = _count_s + _de.Value + ",";
             }
