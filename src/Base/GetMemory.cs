@@ -8,7 +8,7 @@ namespace Base
         /// Returns the Capacity of all memory modules together, in MB: bytes divided by 1024
         /// twice. With no modules, 0 is returned.
         /// </summary>
-        public static int GetPhisicalMemory()
+        public static int GetPhysicalMemory()
         {
             try
             {
@@ -35,7 +35,7 @@ namespace Base
         {
             try
             {
-                int physicalMemory = GetPhisicalMemory();
+                int physicalMemory = GetPhysicalMemory();
                 int mem = physicalMemory / 4;
                 if (physicalMemory == 0)
                 {
