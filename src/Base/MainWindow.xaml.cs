@@ -354,9 +354,9 @@ namespace Base
 		/// <summary>刷新Java列表</summary>
 		public void UpdataJavaList()
 		{
-			JAVA_VER[] jva = SearchJava.GetAllJavaVer();
-			comboBoxJava.ItemsSource = jva;
-			if (jva.Length != 0
+			JAVA_VER[] javas = SearchJava.GetAllJavaVer();
+			comboBoxJava.ItemsSource = javas;
+			if (javas.Length != 0
 				&& comboBoxJava.SelectedIndex == -1)
 			{
 				//保存的选择还在列表中就保留，否则自动选择
@@ -641,10 +641,10 @@ namespace Base
 			//Java版本
 			if (comboBoxJava.SelectedIndex == -1)
 			{
-				JAVA_VER jva = SearchJava.AutoSelectJava();
-				if (jva != null)
+				JAVA_VER java = SearchJava.AutoSelectJava();
+				if (java != null)
 				{
-					comboBoxJava.SelectedItem = jva;
+					comboBoxJava.SelectedItem = java;
 				}
 			}
 			//内存
